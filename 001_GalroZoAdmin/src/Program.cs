@@ -1,0 +1,21 @@
+using GalroZo.Admin;
+using System;
+using System.Windows.Forms;
+
+namespace GalroZo.Admin
+{
+    static class Program
+    {
+        /// <summary>
+        ///  The main entry point for the application.
+        /// </summary>
+        [STAThread]
+        static void Main()
+        {
+            // To customize application configuration such as set high DPI settings or default font,
+            // see https://aka.ms/applicationconfiguration.
+            ApplicationConfiguration.Initialize();
+            Application.Run(new FrmAdminMain());
+        }
+    }
+}

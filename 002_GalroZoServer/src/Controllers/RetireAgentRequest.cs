@@ -1,0 +1,7 @@
+namespace GalroZo.Server.Controllers
+{
+    public class RetireAgentRequest
+    {
+        public string? Reason { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace GalroZo.Server.Setup.Configuration;
+
+internal class ServerInstallationSettings
+{
+}

@@ -1,0 +1,39 @@
+namespace GalroZo.Shared.Models;
+
+/// <summary>
+/// This is an aggregate over an agent's scans. Counts are long, but ScanCount is an int.
+/// </summary>
+public class FindingAgentSummary
+{
+    public Guid AgentId { get; set; }
+    public int ScanCount { get; set; }
+    public long FilesProcessed { get; set; }
+    public long FilesWithPii { get; set; }
+    public long FindingsCount { get; set; }
+    /// <summary>
+    /// LastScanOn is null when the agent has no scans; unlike other timestamps, the name has no Utc
+    /// suffix.
+    /// </summary>
+    public DateTime? LastScanOn { get; set; }
+    public string AgentName { get; set; } = string.Empty;
+    public string MachineName { get; set; } = string.Empty;
+}
+
+public class FindingScanSummary
+{
+    public Guid ScanJobId { get; set; }
+    public Guid AgentId { get; set; }
+    /// <summary>
+    /// StartedOn and CompletedOn stay null until the job reaches those stages.
+    /// </summary>
+    public DateTime? StartedOn { get; set; }
+    public DateTime? CompletedOn { get; set; }
+    public long FilesProcessed { get; set; }
+    public long FilesWithPii { get; set; }
+    public long FindingsCount { get; set; }
+    public long ErrorCount { get; set; }
+    public string AgentName { get; set; } = string.Empty;
+    public string MachineName { get; set; } = string.Empty;
+    public string ScanPath { get; set; } = string.Empty;
+    public string Status { get; set; } = string.Empty;
+}
