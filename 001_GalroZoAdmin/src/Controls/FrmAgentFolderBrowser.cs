@@ -1,4 +1,5 @@
 using GalroZo.Admin.Services;
+using GalroZo.Shared.Models;
 
 namespace GalroZo.Admin.Controls;
 

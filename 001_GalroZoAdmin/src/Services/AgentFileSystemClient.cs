@@ -5,6 +5,7 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using GalroZo.Shared.Models;
 
 namespace GalroZo.Admin.Services
 {
@@ -117,16 +118,5 @@ namespace GalroZo.Admin.Services
         public string? CurrentPath { get; set; }
 
         public List<AgentFileSystemItem> Items { get; set; } = new();
-    }
-
-    public class AgentFileSystemItem
-    {
-        public string Name { get; set; } = string.Empty;
-
-        public string FullPath { get; set; } = string.Empty;
-
-        public bool IsDrive { get; set; }
-
-        public bool IsFolder { get; set; }
     }
 }

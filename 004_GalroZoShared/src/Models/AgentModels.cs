@@ -40,3 +40,26 @@ public class AgentResponse
     public string AgentType { get; set; } = string.Empty;
     public string RegistrationStatus { get; set; } = string.Empty;
 }
+
+/// <summary>
+/// One entry of a browse result: a drive, a folder or a file on the agent's machine.
+/// </summary>
+public class AgentFileSystemItem
+{
+    public string Name { get; set; } = string.Empty;
+    public string FullPath { get; set; } = string.Empty;
+    public bool IsDrive { get; set; }
+    public bool IsFolder { get; set; }
+}
+
+/// <summary>
+/// The oldest Pending command that an agent receives when it polls; RequestJson is null for
+/// commands that carry no arguments.
+/// </summary>
+public class AgentCommandResponse
+{
+    public Guid CommandId { get; set; }
+    public string CommandType { get; set; } = string.Empty;
+    public string Status { get; set; } = string.Empty;
+    public string? RequestJson { get; set; }
+}

@@ -88,3 +88,22 @@ public class DetectorPackageResponse
     public string VersionNumber { get; set; } = string.Empty;
     public List<DetectionRule> Rules { get; set; } = new List<DetectionRule>();
 }
+
+/// <summary>
+/// A detector as the catalogue lists it; ValidatorKey and Description may be absent.
+/// </summary>
+public class DetectorCatalogItem
+{
+    public Guid DetectorCatalogId { get; set; }
+    public string DetectorCode { get; set; } = string.Empty;
+    public string DetectorName { get; set; } = string.Empty;
+    public string Category { get; set; } = string.Empty;
+    public string DetectionMethod { get; set; } = string.Empty;
+    public string? ValidatorKey { get; set; }
+    public string DefaultRiskLevel { get; set; } = string.Empty;
+    public bool IsBuiltIn { get; set; }
+    public bool IsEnabled { get; set; }
+    public string? Description { get; set; }
+    public DateTime CreatedAtUtc { get; set; }
+    public DateTime UpdatedAtUtc { get; set; }
+}

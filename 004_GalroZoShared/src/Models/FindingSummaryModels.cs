@@ -37,3 +37,34 @@ public class FindingScanSummary
     public string ScanPath { get; set; } = string.Empty;
     public string Status { get; set; } = string.Empty;
 }
+
+/// <summary>
+/// A file of one scan with its findings; FileType is the file's extension and HighestRisk the
+/// most severe risk level among them.
+/// </summary>
+public class FindingFileSummary
+{
+    public long ScannedFileId { get; set; }
+    public Guid ScanJobId { get; set; }
+    public long FindingsCount { get; set; }
+    public string FileName { get; set; } = string.Empty;
+    public string FilePath { get; set; } = string.Empty;
+    public string FileType { get; set; } = string.Empty;
+    public string HighestRisk { get; set; } = string.Empty;
+}
+
+/// <summary>
+/// One finding in a file. DetectorName is the finding's display name and Category its
+/// PiiCategory name.
+/// </summary>
+public class FindingDetailItem
+{
+    public long ScannedFileId { get; set; }
+    public Guid ScanJobId { get; set; }
+    public bool IsBuiltIn { get; set; }
+    public string DetectorName { get; set; } = string.Empty;
+    public string Category { get; set; } = string.Empty;
+    public string MaskedValue { get; set; } = string.Empty;
+    public string Location { get; set; } = string.Empty;
+    public string RiskLevel { get; set; } = string.Empty;
+}

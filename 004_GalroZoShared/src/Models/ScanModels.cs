@@ -141,3 +141,14 @@ public class ScanPolicySettings
     /// </summary>
     public List<string> ExcludedExtensions { get; set; } = new List<string> { ".tmp", ".bak" };
 }
+
+/// <summary>
+/// Sent by an agent when it starts a scan; the server answers with the new job's id.
+/// </summary>
+public class CreateScanJobRequest
+{
+    public Guid AgentId { get; set; }
+    public string AgentName { get; set; } = string.Empty;
+    public string MachineName { get; set; } = string.Empty;
+    public string ScanPath { get; set; } = string.Empty;
+}

@@ -70,3 +70,23 @@ public class SharedAccessEffectivePermissionResponse
     public string NtfsPermission { get; set; } = string.Empty;
     public string EffectiveAccess { get; set; } = string.Empty;
 }
+
+/// <summary>
+/// One shared folder as an agent reports it, with the effective access of each principal.
+/// </summary>
+public class SharedAccessShareResult
+{
+    public string ShareName { get; set; } = string.Empty;
+    public string LocalPath { get; set; } = string.Empty;
+    public string UncPath { get; set; } = string.Empty;
+    public List<EffectivePermissionResult> EffectivePermissions { get; set; } = new List<EffectivePermissionResult>();
+}
+
+public class SharedAccessShareResponse
+{
+    public Guid SharedAccessShareId { get; set; }
+    public string ShareName { get; set; } = string.Empty;
+    public string LocalPath { get; set; } = string.Empty;
+    public string UncPath { get; set; } = string.Empty;
+    public List<SharedAccessEffectivePermissionResponse> EffectivePermissions { get; set; } = new List<SharedAccessEffectivePermissionResponse>();
+}
