@@ -7,7 +7,6 @@ namespace GalroZo.Tests;
 /// The trial rules run against the machine's real install record; each test puts back what was
 /// there before it.
 /// </summary>
-[Collection(InstallRecord.Collection)]
 public sealed class TrialLicensingTests : IDisposable
 {
     private readonly InstallRecord _record = new();
@@ -72,8 +71,6 @@ public sealed class TrialLicensingTests : IDisposable
 /// </summary>
 public sealed class InstallRecord : IDisposable
 {
-    public const string Collection = "Install record";
-
     private readonly byte[]? _saved = File.Exists(TrialInstallationStore.GetFilePath())
         ? File.ReadAllBytes(TrialInstallationStore.GetFilePath())
         : null;
@@ -98,9 +95,4 @@ public sealed class InstallRecord : IDisposable
             File.WriteAllBytes(TrialInstallationStore.GetFilePath(), _saved);
         }
     }
-}
-
-[CollectionDefinition(InstallRecord.Collection, DisableParallelization = true)]
-public sealed class InstallRecordCollection
-{
 }

@@ -1,5 +1,6 @@
 using System.Text.Json;
 using GalroZo.Admin.Services;
+using GalroZo.Shared.Models;
 
 namespace GalroZo.Admin.Controls;
 

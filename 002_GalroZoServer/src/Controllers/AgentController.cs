@@ -1,3 +1,4 @@
+using GalroZo.Server.DTOs;
 using GalroZo.Server.Repositories;
 using GalroZo.Shared.Models;
 using Microsoft.AspNetCore.Mvc;

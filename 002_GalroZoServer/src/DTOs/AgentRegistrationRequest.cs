@@ -8,6 +8,8 @@ public class AgentRegistrationRequest
 
     public string MachineName { get; set; } = string.Empty;
 
+    public string MachineFingerprint { get; set; } = string.Empty;
+
     public string? IpAddress { get; set; }
 
     public string? WindowsUser { get; set; }
