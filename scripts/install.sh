@@ -44,3 +44,6 @@ XML
   done
   rm -rf "$work"
 fi
+
+# The SQL Server stand-in's default instance (see stubs/SqlServer).
+bash "$here/../stubs/SqlServer/install.sh"

@@ -1,10 +1,13 @@
 using System.Diagnostics;
+using System.Text.RegularExpressions;
+using Microsoft.Data.SqlClient;
 
 namespace GalroZo.Tests;
 
 /// <summary>
 /// Starts the built server from out/Server as its own process, as its users start it, and stops
-/// it when the tests are done.
+/// it when the tests are done. Its database is made by the setup's scripts, in a SQL Server
+/// stand-in folder of the fixture's own.
 /// </summary>
 public sealed class ServerProcess : IDisposable
 {
@@ -14,14 +17,25 @@ public sealed class ServerProcess : IDisposable
 
     public HttpClient Client { get; } = new() { BaseAddress = new Uri("http://localhost:7001") };
 
+    public string DataFolder { get; } = Directory.CreateTempSubdirectory("galrozo-sql-").FullName;
+
     public ServerProcess()
     {
+        Environment.SetEnvironmentVariable("GALROZO_SQLSERVER_DATA", DataFolder);
+        Directory.CreateDirectory(Path.Combine(DataFolder, "MSSQLSERVER"));
+        RunScript("master", "CREATE DATABASE [GalroZo]");
+        foreach (var script in new[] { "GalroZo_script.sql", "GalroZo_seed.sql" })
+        {
+            RunScript("GalroZo", File.ReadAllText(Path.Combine(RepositoryRoot, "003_GalroZoServerSetup", "Database", script)));
+        }
+
         var folder = Path.Combine(RepositoryRoot, "out", "Server");
         var start = new ProcessStartInfo("dotnet", "GalroZo.Server.dll")
         {
             WorkingDirectory = folder,
             RedirectStandardOutput = true,
-            RedirectStandardError = true
+            RedirectStandardError = true,
+            Environment = { ["GALROZO_SQLSERVER_DATA"] = DataFolder }
         };
         _process = Process.Start(start)!;
         _process.OutputDataReceived += (_, _) => { };
@@ -47,11 +61,26 @@ public sealed class ServerProcess : IDisposable
         }
     }
 
+    /// <summary>
+    /// Runs a script's GO-separated batches, as the setup's create-database page does.
+    /// </summary>
+    public static void RunScript(string database, string script)
+    {
+        using var connection = new SqlConnection($"Data Source=localhost;Initial Catalog={database};Integrated Security=True");
+        connection.Open();
+        foreach (var batch in Regex.Split(script, @"^\s*GO\s*$", RegexOptions.Multiline).Where(b => b.Trim().Length > 0))
+        {
+            using var command = new SqlCommand(batch, connection);
+            command.ExecuteNonQuery();
+        }
+    }
+
     public void Dispose()
     {
         _process.Kill(entireProcessTree: true);
         _process.WaitForExit();
         Client.Dispose();
+        Directory.Delete(DataFolder, recursive: true);
     }
 
     private static string FindRepositoryRoot()
