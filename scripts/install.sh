@@ -5,8 +5,8 @@ set -euo pipefail
 here=$(cd "$(dirname "$0")" && pwd)
 
 # Mono runs the two Windows Forms apps (net48) and their tests; libgdiplus draws for them and
-# Xvfb gives them a display.
-packages=(mono-devel libgdiplus xvfb xauth)
+# Xvfb gives them a display. The SQL Server stand-in runs on the system's SQLite library.
+packages=(mono-devel libgdiplus xvfb xauth libsqlite3-dev)
 missing=()
 for p in "${packages[@]}"; do
   dpkg -s "$p" >/dev/null 2>&1 || missing+=("$p")

@@ -70,8 +70,8 @@ public static class FontInstallationService
             using var response = await httpClient.GetAsync(downloadUrl);
             response.EnsureSuccessStatusCode();
 
-            await using (var sourceStream = await response.Content.ReadAsStreamAsync())
-            await using (var destinationStream = new FileStream(
+            using (var sourceStream = await response.Content.ReadAsStreamAsync())
+            using (var destinationStream = new FileStream(
                 temporaryPath,
                 FileMode.Create,
                 FileAccess.Write,

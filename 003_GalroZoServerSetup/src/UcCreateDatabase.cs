@@ -173,7 +173,7 @@ WHERE name = @DatabaseName", connection);
         }
 
         string sqlScript =
-            await File.ReadAllTextAsync(scriptFile);
+            File.ReadAllText(scriptFile);
 
         if (string.IsNullOrWhiteSpace(sqlScript))
         {

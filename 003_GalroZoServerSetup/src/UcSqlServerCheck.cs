@@ -171,7 +171,7 @@ namespace GalroZo.Server.Setup
                         FileAccess.Write,
                         FileShare.None))
                     {
-                        await output.WriteAsync(fileBytes);
+                        await output.WriteAsync(fileBytes, 0, fileBytes.Length);
                     }
 
                     if (!File.Exists(installerPath))
@@ -215,7 +215,7 @@ namespace GalroZo.Server.Setup
                         }
 
                         byte[] writtenBytes = new byte[fileBytes.Length];
-                        await installerLock.ReadExactlyAsync(writtenBytes);
+                        await installerLock.ReadAsync(writtenBytes, 0, writtenBytes.Length);
 
                         if (!writtenBytes.AsSpan().SequenceEqual(fileBytes))
                         {

@@ -218,7 +218,7 @@ public partial class UcSystemPrerequisites : UserControl
             // The whole installer is held in memory before it is written to disk.
             var installerBytes = await client.GetByteArrayAsync(downloadUrl);
 
-            await File.WriteAllBytesAsync(
+            File.WriteAllBytes(
                 installerPath,
                 installerBytes);
 

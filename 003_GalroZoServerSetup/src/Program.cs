@@ -1,0 +1,12 @@
+namespace GalroZo.Server.Setup;
+
+internal static class Program
+{
+    [STAThread]
+    private static void Main()
+    {
+        Application.EnableVisualStyles();
+        Application.SetCompatibleTextRenderingDefault(false);
+        Application.Run(new FrmSetupWizard());
+    }
+}
