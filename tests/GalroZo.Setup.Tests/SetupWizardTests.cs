@@ -1,6 +1,8 @@
 using GalroZo.Server.Setup;
 using Microsoft.Data.SqlClient;
 
+using GalroZo.Tests;
+
 namespace GalroZo.Setup.Tests;
 
 /// <summary>
@@ -63,9 +65,9 @@ public sealed class SetupWizardTests : IDisposable
     private UcCreateDatabase CreateDatabase()
     {
         _wizard.ShowPage(2);
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         Ui.Click(Page<UcDatabaseConfiguration>(), "btnTestConnection");
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         var create = Page<UcCreateDatabase>();
         Ui.Click(create, "btnCreateDatabase");
         Ui.PumpUntil(() => create.DatabaseReady);
@@ -114,17 +116,17 @@ public sealed class SetupWizardTests : IDisposable
     {
         Assert.True(_wizard.IsCurrentPageDone());
         _wizard.ShowPage(2);
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         var configuration = Page<UcDatabaseConfiguration>();
 
         Assert.Equal(Environment.MachineName, configuration.SqlServerInstance);
         Assert.False(Ui.Field<Button>(_wizard, "btnNext").Enabled);
         Ui.Click(configuration, "btnTestConnection");
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         Assert.IsType<UcCreateDatabase>(_wizard.CurrentPage);
         Ui.Click(_wizard, "btnBack");
         Assert.True(configuration.ConnectionSuccessful);
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         Assert.False(Page<UcCreateDatabase>().DatabaseReady);
     }
 
@@ -168,7 +170,7 @@ public sealed class SetupWizardTests : IDisposable
     public void Initialize_verifies_the_tables_grants_the_service_login_and_writes_the_connection_string()
     {
         CreateDatabase();
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         var initialize = Initialize();
 
         Assert.True(initialize.InitializationCompleted);
@@ -184,7 +186,7 @@ public sealed class SetupWizardTests : IDisposable
     {
         CreateDatabase();
         Scalar("GalroZo", "DROP TABLE dbo.ScanSummary");
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         var initialize = Initialize();
 
         Assert.False(initialize.InitializationCompleted);
@@ -200,7 +202,7 @@ public sealed class SetupWizardTests : IDisposable
         var server = Page<UcServerConfiguration>();
         Ui.Field<TextBox>(server, "txtServerPort").Text = "7002";
         Ui.Click(server, "btnSaveConfiguration");
-        Ui.Next(_wizard);
+        Ui.Click(_wizard, "btnNext");
         var complete = Page<UcSetupComplete>();
 
         Assert.True(server.ConfigurationSaved);

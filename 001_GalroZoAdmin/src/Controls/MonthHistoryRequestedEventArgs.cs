@@ -1,4 +1,3 @@
-using GalroZo.Admin.Models;
 using System;
 using System.Windows.Forms;
 

@@ -263,7 +263,6 @@ namespace GalroZo.Admin.Controls
             filtersLayout.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 16F));
 
             ConfigureFilterBlock(filtersLayout, 0, lblSearch, "Search", txtSearch);
-            txtSearch.PlaceholderText = "Search detector, code or category...";
 
             ConfigureFilterBlock(filtersLayout, 1, lblCategoryFilter, "Category", cmbCategoryFilter);
             ConfigureFilterBlock(filtersLayout, 2, lblRiskFilter, "Risk", cmbRiskFilter);

@@ -135,7 +135,6 @@ namespace GalroZo.Admin.Controls
             this.txtAgentSearch.Font = new Font("Poppins", 9F);
             this.txtAgentSearch.Margin = new Padding(0, 0, 10, 0);
             this.txtAgentSearch.Name = "txtAgentSearch";
-            this.txtAgentSearch.PlaceholderText = "Search Agent";
             this.txtAgentSearch.Size = new Size(280, 30);
 
             ConfigureTopButton(this.btnSearch, "Search", 80);

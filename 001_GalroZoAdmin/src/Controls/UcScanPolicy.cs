@@ -1072,8 +1072,6 @@ public class UcScanPolicy : UserControl
         txtExcludedExtensions.Font = new Font("Poppins", 8.5F);
         txtExcludedExtensions.Margin = new Padding(0, 8, 10, 8);
         txtExcludedExtensions.Name = "txtExcludedExtensions";
-        txtExcludedExtensions.PlaceholderText =
-            ".tmp, .bak, .log";
         txtExcludedExtensions.Dock = DockStyle.Fill;
 
         var savePanel = new Panel

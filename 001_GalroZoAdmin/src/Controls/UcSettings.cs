@@ -204,7 +204,7 @@ namespace GalroZo.Admin.Controls
                 // "LogPath=C:\a=b" gives the value "C:\a=b". Keys are case-sensitive, and lines
                 // with no '=' or an unknown key are ignored. If a key repeats, the later line
                 // wins.
-                var values = line.Split('=', 2);
+                var values = line.Split(new[] { '=' }, 2);
 
                 if (values.Length != 2)
                 {

@@ -243,7 +243,6 @@ namespace GalroZo.Admin.Controls
             txtAgentSearch.Font = new Font("Poppins", 8F);
             txtAgentSearch.Location = new Point(18, 62);
             txtAgentSearch.Name = "txtAgentSearch";
-            txtAgentSearch.PlaceholderText = "Search agent or machine...";
             txtAgentSearch.Size = new Size(300, 27);
             txtAgentSearch.BorderStyle = BorderStyle.FixedSingle;
 

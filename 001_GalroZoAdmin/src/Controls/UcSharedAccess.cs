@@ -1,5 +1,4 @@
 using GalroZo.Admin.Services;
-using GalroZo.Shared.Constants;
 using GalroZo.Shared.Models;
 using System.Net.Http;
 

@@ -506,7 +506,6 @@ public class UcSharedAccessDetails : UserControl
         txtSearch.Font = new Font("Poppins", 8.5f);
         txtSearch.Location = new Point(18, 90);
         txtSearch.Name = "txtSearch";
-        txtSearch.PlaceholderText = "Search user, group or permission...";
         txtSearch.Size = new Size(310, 24);
         txtSearch.TabIndex = 7;
         // 

@@ -48,7 +48,7 @@ namespace GalroZo.Admin.Services
 
             if (!response.IsSuccessStatusCode)
             {
-                var message = await response.Content.ReadAsStringAsync(cancellationToken);
+                var message = await response.Content.ReadAsStringAsync();
 
                 throw new InvalidOperationException(
                     string.IsNullOrWhiteSpace(message)

@@ -70,7 +70,7 @@ namespace GalroZo.Admin.Services
                 throw new InvalidOperationException(message);
             }
 
-            throw new HttpRequestException(message, null, response.StatusCode);
+            throw new HttpRequestException(message);
         }
 
         public async Task<DetectorCatalogItem> CreateCustomAsync(
@@ -109,7 +109,7 @@ namespace GalroZo.Admin.Services
                 throw new InvalidOperationException(message);
             }
 
-            throw new HttpRequestException(message, null, response.StatusCode);
+            throw new HttpRequestException(message);
         }
 
         public async Task<DetectorCatalogItem> UpdateCustomAsync(
@@ -156,7 +156,7 @@ namespace GalroZo.Admin.Services
                 throw new InvalidOperationException(message);
             }
 
-            throw new HttpRequestException(message, null, response.StatusCode);
+            throw new HttpRequestException(message);
         }
         public async Task SetEnabledAsync(
             string serverBaseUrl,
@@ -198,7 +198,7 @@ namespace GalroZo.Admin.Services
                 throw new InvalidOperationException(message);
             }
 
-            throw new HttpRequestException(message, null, response.StatusCode);
+            throw new HttpRequestException(message);
         }
 
         private static async Task<string> GetErrorMessageAsync(
@@ -207,7 +207,7 @@ namespace GalroZo.Admin.Services
         {
             try
             {
-                var rawMessage = await response.Content.ReadAsStringAsync(cancellationToken);
+                var rawMessage = await response.Content.ReadAsStringAsync();
 
                 if (!string.IsNullOrWhiteSpace(rawMessage))
                 {

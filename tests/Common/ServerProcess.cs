@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using System.Net.Http;
 using System.Text.RegularExpressions;
 using Microsoft.Data.SqlClient;
 
@@ -17,7 +18,7 @@ public sealed class ServerProcess : IDisposable
 
     public HttpClient Client { get; } = new() { BaseAddress = new Uri("http://localhost:7001") };
 
-    public string DataFolder { get; } = Directory.CreateTempSubdirectory("galrozo-sql-").FullName;
+    public string DataFolder { get; } = Path.Combine(Path.GetTempPath(), "galrozo-sql-" + Guid.NewGuid().ToString("N"));
 
     public ServerProcess()
     {
@@ -33,6 +34,7 @@ public sealed class ServerProcess : IDisposable
         var start = new ProcessStartInfo("dotnet", "GalroZo.Server.dll")
         {
             WorkingDirectory = folder,
+            UseShellExecute = false,
             RedirectStandardOutput = true,
             RedirectStandardError = true,
             Environment = { ["GALROZO_SQLSERVER_DATA"] = DataFolder }
@@ -77,7 +79,7 @@ public sealed class ServerProcess : IDisposable
 
     public void Dispose()
     {
-        _process.Kill(entireProcessTree: true);
+        _process.Kill();
         _process.WaitForExit();
         Client.Dispose();
         Directory.Delete(DataFolder, recursive: true);

@@ -1,0 +1,92 @@
+using System.Reflection;
+
+namespace GalroZo.Tests;
+
+/// <summary>
+/// Drives the real pages as a user would: it pumps the message loop until a page is done, clicks
+/// their buttons, and closes each message box that a page shows, keeping its text.
+/// </summary>
+public static class Ui
+{
+    public static readonly List<string> Messages = new();
+
+    /// <summary>
+    /// Called on each tick with every other open form, such as a dialog that a screen shows.
+    /// </summary>
+    public static Action<Form>? OnForm;
+
+    private static readonly System.Windows.Forms.Timer MessageBoxCloser = StartCloser();
+
+    public static T Field<T>(object owner, string name) =>
+        (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(owner)!;
+
+    /// <summary>
+    /// Clicks a button once the screen has enabled it, as a user would wait to.
+    /// </summary>
+    public static void Click(object owner, string button)
+    {
+        var target = Field<Button>(owner, button);
+        PumpUntil(() => target.Enabled);
+        target.PerformClick();
+    }
+
+    public static object? Call(object owner, string method, params object?[] args) =>
+        owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(owner, args);
+
+    /// <summary>
+    /// Runs a grid's cell handler for the named column of a row, as a click on that cell does.
+    /// </summary>
+    public static void ClickCell(object owner, string grid, string handler, string column, int row = 0)
+    {
+        var view = Field<DataGridView>(owner, grid);
+        Call(owner, handler, view, new DataGridViewCellEventArgs(view.Columns[column].Index, row));
+    }
+
+    /// <summary>
+    /// Shows a screen in a form of its own, as the main window does.
+    /// </summary>
+    public static Form Host(Control screen)
+    {
+        var form = new Form { ClientSize = new Size(1200, 800) };
+        screen.Dock = DockStyle.Fill;
+        form.Controls.Add(screen);
+        form.Show();
+        return form;
+    }
+
+    public static void PumpUntil(Func<bool> done, int seconds = 30)
+    {
+        var deadline = DateTime.UtcNow.AddSeconds(seconds);
+        while (!done() && DateTime.UtcNow < deadline)
+        {
+            Application.DoEvents();
+            Thread.Sleep(20);
+        }
+
+        Assert.True(done(), "The page did not finish in time.");
+    }
+
+    private static System.Windows.Forms.Timer StartCloser()
+    {
+        var timer = new System.Windows.Forms.Timer { Interval = 100 };
+        timer.Tick += (_, _) =>
+        {
+            foreach (var form in Application.OpenForms.Cast<Form>().ToList())
+            {
+                if (form.GetType().Name == "MessageBoxForm")
+                {
+                    Messages.Add(Field<string>(form, "msgbox_text"));
+                    form.Close();
+                }
+                else
+                {
+                    OnForm?.Invoke(form);
+                }
+            }
+        };
+        timer.Start();
+        return timer;
+    }
+
+    public static void Touch() => GC.KeepAlive(MessageBoxCloser);
+}
