@@ -17,8 +17,30 @@ public static class Ui
 
     private static readonly System.Windows.Forms.Timer MessageBoxCloser = StartCloser();
 
-    public static T Field<T>(object owner, string name) =>
-        (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(owner)!;
+    public static T Field<T>(object owner, string name)
+    {
+        var type = owner.GetType();
+        while (type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+        {
+            type = type.BaseType!;
+        }
+
+        return (T)type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic)!.GetValue(owner)!;
+    }
+
+    /// <summary>
+    /// Answers an open or save file dialog with a file, as a user who types its path does.
+    /// </summary>
+    public static void AnswerFileDialog(Form form, string file)
+    {
+        if (form.GetType().Name != "DialogForm" || Field<object>(form, "owner") is not FileDialog dialog)
+        {
+            return;
+        }
+
+        Field<ComboBox>(dialog, "fileNameComboBox").Text = file;
+        Field<Button>(dialog, "openSaveButton").PerformClick();
+    }
 
     /// <summary>
     /// Clicks a button once the screen has enabled it, as a user would wait to.

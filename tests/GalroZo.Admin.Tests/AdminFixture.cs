@@ -66,14 +66,16 @@ public sealed class AdminFixture : IDisposable
             policyVersion = "1.0",
             policyJson = JsonSerializer.Serialize(new { ScanAllFixedDrives = false, AdditionalFolders = new[] { Samples } })
         }).Wait();
+        var before = Client.Get("/api/scan-jobs?pageNumber=1&pageSize=500").Result.GetProperty("items").GetArrayLength();
         Client.Post($"/api/agent-command/run-scan/{AgentId}").Wait();
         var deadline = DateTime.UtcNow.AddSeconds(30);
         while (true)
         {
-            var jobs = Client.Get("/api/scan-jobs?pageNumber=1&pageSize=1").Result.GetProperty("items");
-            if (jobs.GetArrayLength() > 0 && jobs[0].GetProperty("status").GetString() == "Completed" || DateTime.UtcNow > deadline)
+            var jobs = Client.Get("/api/scan-jobs?pageNumber=1&pageSize=500").Result.GetProperty("items").EnumerateArray().ToList();
+            var job = jobs.OrderByDescending(j => j.GetProperty("createdOnUtc").GetDateTime()).FirstOrDefault();
+            if (jobs.Count > before && job.GetProperty("status").GetString() == "Completed" || DateTime.UtcNow > deadline)
             {
-                return jobs[0];
+                return job;
             }
 
             Thread.Sleep(300);
