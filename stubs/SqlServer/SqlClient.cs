@@ -231,6 +231,10 @@ namespace Microsoft.Data.SqlClient
         private readonly string _commandText;
         private readonly SqlConnection _connection;
 
+        /// <summary>
+        /// A command always runs in its connection's open transaction, if any, as the given
+        /// transaction is the connection's only one.
+        /// </summary>
         public SqlCommand(string commandText, SqlConnection connection, SqlTransaction? transaction = null)
         {
             _commandText = commandText;

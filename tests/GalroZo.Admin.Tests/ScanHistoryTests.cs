@@ -32,10 +32,10 @@ public sealed class ScanHistoryTests : IClassFixture<AdminFixture>
         Ui.ClickCell(monthly, "dgvMonthlyHistory", "dgvMonthlyHistory_CellClick", "colPiiFiles");
 
         var files = Assert.IsType<UcScanFiles>(main.CurrentScreen);
-        var grid = Ui.Field<DataGridView>(files, "dgvFiles");
+        var grid = Ui.Field<DataGridView>(files, "dgvItems");
         Ui.PumpUntil(() => grid.Rows.Count > 0);
         Assert.Equal("people.txt", ((ScannedFile)grid.Rows[0].DataBoundItem).FileName);
-        Ui.Call(files, "dgvFiles_CellDoubleClick", grid, new DataGridViewCellEventArgs(0, 0));
+        Ui.Call(files, "dgvItems_CellDoubleClick", grid, new DataGridViewCellEventArgs(0, 0));
 
         var details = Assert.IsType<UcScannedFileDetails>(main.CurrentScreen);
         var findings = details.LoadFindingDetailsAsync();
