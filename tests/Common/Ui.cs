@@ -17,6 +17,12 @@ public static class Ui
 
     private static readonly System.Windows.Forms.Timer MessageBoxCloser = StartCloser();
 
+    /// <summary>
+    /// When each dialog was first seen open; one left unanswered for 30 seconds is closed, so a
+    /// failing test ends instead of waiting on it for ever.
+    /// </summary>
+    private static readonly Dictionary<Form, DateTime> Dialogs = new();
+
     public static T Field<T>(object owner, string name)
     {
         var type = owner.GetType();
@@ -103,6 +109,10 @@ public static class Ui
                 else
                 {
                     OnForm?.Invoke(form);
+                    if (form.Modal && DateTime.UtcNow - (Dialogs.TryGetValue(form, out var seen) ? seen : Dialogs[form] = DateTime.UtcNow) > TimeSpan.FromSeconds(30))
+                    {
+                        form.Close();
+                    }
                 }
             }
         };
