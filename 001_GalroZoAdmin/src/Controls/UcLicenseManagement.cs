@@ -83,6 +83,28 @@ public class UcLicenseManagement : UserControl
         btnUpdateLicense.Click += btnUpdateLicense_Click;
 
         LoadInitialState();
+        LoadInstalledLicense();
+    }
+
+    private void LoadInstalledLicense()
+    {
+        if (!InstalledLicenseService.TryGetValidLicense(out var license) || license == null)
+        {
+            return;
+        }
+
+        lblLicenseStatus.Text = "● Licensed";
+        lblLicenseStatus.ForeColor = Color.FromArgb(22, 163, 74);
+        lblLicenseNoValue.Text = license.LicenseNo;
+        lblValidFromValue.Text = license.LicenseStartDate.ToString("dd-MMM-yyyy");
+        lblValidUntilValue.Text = license.LicenseEndDate.ToString("dd-MMM-yyyy");
+        lblLicensedAgentsValue.Text = license.NumberOfAgents.ToString();
+
+        btnBrowseLicense.Enabled = false;
+        btnBrowseLicense.Cursor = Cursors.Default;
+
+        btnUpdateLicense.Enabled = false;
+        btnUpdateLicense.Cursor = Cursors.Default;
     }
 
     private void LoadInitialState()
@@ -505,6 +527,8 @@ public class UcLicenseManagement : UserControl
 
             btnBrowseLicense.Enabled = false;
             btnBrowseLicense.Cursor = Cursors.Default;
+
+            LoadInstalledLicense();
         }
         catch (Exception ex)
         {
