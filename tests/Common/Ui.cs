@@ -58,8 +58,16 @@ public static class Ui
         target.PerformClick();
     }
 
-    public static object? Call(object owner, string method, params object?[] args) =>
-        owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(owner, args);
+    public static object? Call(object owner, string method, params object?[] args)
+    {
+        var type = owner.GetType();
+        while (type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic) == null)
+        {
+            type = type.BaseType!;
+        }
+
+        return type.GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(owner, args);
+    }
 
     /// <summary>
     /// Runs a grid's cell handler for the named column of a row, as a click on that cell does.

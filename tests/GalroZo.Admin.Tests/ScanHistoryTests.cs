@@ -35,7 +35,7 @@ public sealed class ScanHistoryTests : IClassFixture<AdminFixture>
         var grid = Ui.Field<DataGridView>(files, "dgvItems");
         Ui.PumpUntil(() => grid.Rows.Count > 0);
         Assert.Equal("people.txt", ((ScannedFile)grid.Rows[0].DataBoundItem).FileName);
-        Ui.Call(files, "dgvItems_CellDoubleClick", grid, new DataGridViewCellEventArgs(0, 0));
+        Ui.ClickCell(files, "dgvItems", "dgvItems_CellClick", "colView");
 
         var details = Assert.IsType<UcScannedFileDetails>(main.CurrentScreen);
         var findings = details.LoadFindingDetailsAsync();

@@ -221,8 +221,8 @@ public sealed class ScreenJobTests : IClassFixture<AdminFixture>, IDisposable
         Ui.ClickCell(sharedAccess, "dgvSharedAccess", "dgvSharedAccess_CellClick", "colView");
         Ui.PumpUntil(() => main.CurrentScreen is UcSharedAccessShares);
         var shares = (UcSharedAccessShares)main.CurrentScreen;
-        var sharesGrid = Grid(shares, "dgvItems");
-        Ui.Call(shares, "dgvItems_CellDoubleClick", sharesGrid, new DataGridViewCellEventArgs(0, 0));
+        Grid(shares, "dgvItems");
+        Ui.ClickCell(shares, "dgvItems", "dgvItems_CellClick", "colView");
         var details = Assert.IsType<UcSharedAccessDetails>(main.CurrentScreen);
         var permissions = Grid(details, "dgvPermissions", 3);
 

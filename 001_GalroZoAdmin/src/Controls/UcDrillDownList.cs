@@ -7,7 +7,8 @@ namespace GalroZo.Admin.Controls;
 
 /// <summary>
 /// The layout that the drill-down lists share: Back, a title, a description, a count and one
-/// read-only grid. Each list adds its own columns and fills the grid.
+/// read-only grid with a View column. Each list adds its own columns, fills the grid and opens the
+/// row whose View is clicked.
 /// </summary>
 public class UcDrillDownList : UserControl
 {
@@ -16,19 +17,33 @@ public class UcDrillDownList : UserControl
     protected Label lblDescription;
     protected Label lblCount;
     protected DataGridView dgvItems;
+    private DataGridViewButtonColumn colView;
 
     public UcDrillDownList()
     {
         InitializeComponent();
 
         btnBack.Click += (_, _) => BackRequested?.Invoke(this, EventArgs.Empty);
+        dgvItems.CellClick += dgvItems_CellClick;
     }
 
     public event EventHandler? BackRequested;
 
-    protected void AddColumn(string name, string headerText, string dataPropertyName, int width)
+    protected void AddColumn(string name, string headerText, string dataPropertyName, int fillWeight)
     {
-        dgvItems.Columns.Add(new DataGridViewTextBoxColumn { Name = name, HeaderText = headerText, DataPropertyName = dataPropertyName, Width = width });
+        dgvItems.Columns.Insert(colView.Index, new DataGridViewTextBoxColumn { Name = name, HeaderText = headerText, DataPropertyName = dataPropertyName, FillWeight = fillWeight });
+    }
+
+    protected virtual void ViewItem(object item)
+    {
+    }
+
+    private void dgvItems_CellClick(object? sender, DataGridViewCellEventArgs e)
+    {
+        if (e.RowIndex >= 0 && e.ColumnIndex == colView.Index && dgvItems.Rows[e.RowIndex].DataBoundItem is { } item)
+        {
+            ViewItem(item);
+        }
     }
 
     private void InitializeComponent()
@@ -38,17 +53,19 @@ public class UcDrillDownList : UserControl
         lblDescription = new Label();
         lblCount = new Label();
         dgvItems = new DataGridView();
+        colView = new DataGridViewButtonColumn();
 
         ((ISupportInitialize)dgvItems).BeginInit();
         SuspendLayout();
 
+        btnBack.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         btnBack.BackColor = Color.White;
         btnBack.Cursor = Cursors.Hand;
         btnBack.FlatStyle = FlatStyle.Flat;
         btnBack.FlatAppearance.BorderColor = Color.FromArgb(203, 213, 225);
         btnBack.Font = new Font("Poppins", 8.5F);
         btnBack.ForeColor = Color.FromArgb(51, 65, 85);
-        btnBack.Location = new Point(30, 20);
+        btnBack.Location = new Point(888, 20);
         btnBack.Name = "btnBack";
         btnBack.Size = new Size(82, 32);
         btnBack.Text = "← Back";
@@ -57,15 +74,16 @@ public class UcDrillDownList : UserControl
         lblTitle.AutoSize = true;
         lblTitle.Font = new Font("Poppins", 18F, FontStyle.Bold);
         lblTitle.ForeColor = Color.FromArgb(17, 24, 39);
-        lblTitle.Location = new Point(130, 18);
+        lblTitle.Location = new Point(28, 18);
         lblTitle.Name = "lblTitle";
 
         lblDescription.AutoSize = true;
         lblDescription.Font = new Font("Poppins", 9F);
         lblDescription.ForeColor = Color.FromArgb(100, 116, 139);
-        lblDescription.Location = new Point(132, 58);
+        lblDescription.Location = new Point(30, 58);
         lblDescription.Name = "lblDescription";
 
+        lblCount.Anchor = AnchorStyles.Top | AnchorStyles.Right;
         lblCount.Font = new Font("Poppins", 8.5F, FontStyle.Bold);
         lblCount.ForeColor = Color.FromArgb(71, 85, 105);
         lblCount.Location = new Point(785, 62);
@@ -77,6 +95,8 @@ public class UcDrillDownList : UserControl
         dgvItems.AllowUserToDeleteRows = false;
         dgvItems.AllowUserToResizeRows = false;
         dgvItems.AutoGenerateColumns = false;
+        dgvItems.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+        dgvItems.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
         dgvItems.BackgroundColor = Color.White;
         dgvItems.BorderStyle = BorderStyle.FixedSingle;
         dgvItems.CellBorderStyle = DataGridViewCellBorderStyle.SingleHorizontal;
@@ -113,6 +133,20 @@ public class UcDrillDownList : UserControl
         dgvItems.RowTemplate.Height = 36;
         dgvItems.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
         dgvItems.Size = new Size(940, 430);
+        dgvItems.Columns.Add(colView);
+
+        colView.HeaderText = "View";
+        colView.Name = "colView";
+        colView.FillWeight = 70F;
+        colView.MinimumWidth = 68;
+        colView.ReadOnly = true;
+        colView.Text = "View";
+        colView.UseColumnTextForButtonValue = true;
+        colView.FlatStyle = FlatStyle.Flat;
+        colView.DefaultCellStyle.ForeColor = Color.FromArgb(23, 112, 240);
+        colView.DefaultCellStyle.BackColor = Color.White;
+        colView.DefaultCellStyle.SelectionBackColor = Color.White;
+        colView.DefaultCellStyle.SelectionForeColor = Color.FromArgb(23, 112, 240);
 
         Controls.Add(btnBack);
         Controls.Add(lblTitle);

@@ -10,7 +10,7 @@ namespace GalroZo.Admin.Controls;
 
 /// <summary>
 /// Lists the files of one scan job: every file processed, or only the files with built-in PII
-/// findings. Double-clicking a file asks for its details.
+/// findings. A file's View asks for its details.
 /// </summary>
 public class UcScanFiles : UcDrillDownList
 {
@@ -36,7 +36,6 @@ public class UcScanFiles : UcDrillDownList
         AddColumn("colFindings", "Findings", "FindingsCount", 90);
         AddColumn("colError", "Error", "ErrorMessage", 200);
 
-        dgvItems.CellDoubleClick += dgvItems_CellDoubleClick;
         Load += UcScanFiles_Load;
     }
 
@@ -83,9 +82,9 @@ public class UcScanFiles : UcDrillDownList
         }
     }
 
-    private void dgvItems_CellDoubleClick(object? sender, DataGridViewCellEventArgs e)
+    protected override void ViewItem(object item)
     {
-        if (e.RowIndex < 0 || dgvItems.Rows[e.RowIndex].DataBoundItem is not ScannedFile file)
+        if (item is not ScannedFile file)
         {
             return;
         }

@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
-using System.Windows.Forms;
 using GalroZo.Shared.Models;
 
 namespace GalroZo.Admin.Controls;
 
 /// <summary>
-/// Lists the shared folders of one agent's latest shared-access scan. Double-clicking a share asks
-/// for its permissions.
+/// Lists the shared folders of one agent's latest shared-access scan. A share's View asks for its
+/// permissions.
 /// </summary>
 public class UcSharedAccessShares : UcDrillDownList
 {
@@ -23,7 +22,6 @@ public class UcSharedAccessShares : UcDrillDownList
         AddColumn("colLocalPath", "Local Path", "LocalPath", 380);
         AddColumn("colUncPath", "UNC Path", "UncPath", 330);
 
-        dgvItems.CellDoubleClick += dgvItems_CellDoubleClick;
         Load += UcSharedAccessShares_Load;
     }
 
@@ -50,9 +48,9 @@ public class UcSharedAccessShares : UcDrillDownList
         lblCount.Text = shares.Count == 1 ? "1 shared folder" : $"{shares.Count} shared folders";
     }
 
-    private void dgvItems_CellDoubleClick(object? sender, DataGridViewCellEventArgs e)
+    protected override void ViewItem(object item)
     {
-        if (e.RowIndex >= 0 && dgvItems.Rows[e.RowIndex].DataBoundItem is SharedAccessShareResponse share)
+        if (item is SharedAccessShareResponse share)
         {
             ShareRequested?.Invoke(this, share);
         }
