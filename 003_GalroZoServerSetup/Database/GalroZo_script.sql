@@ -168,7 +168,7 @@ GO
 
 CREATE TABLE dbo.DiscoveryPiiFinding
 (
-    FindingId BIGINT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    FindingId UNIQUEIDENTIFIER NOT NULL DEFAULT (NEWID()) PRIMARY KEY,
     ScanJobId UNIQUEIDENTIFIER NOT NULL REFERENCES dbo.DiscoveryScanJob (ScanJobId),
     ScannedFileId BIGINT NOT NULL REFERENCES dbo.DiscoveryScannedFile (ScannedFileId),
     DetectorCatalogId UNIQUEIDENTIFIER NULL,

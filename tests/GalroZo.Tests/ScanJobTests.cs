@@ -68,7 +68,7 @@ public sealed class ScanJobTests : IClassFixture<ServerProcess>
         Assert.Equal("Email", byFile.GetProperty("category").GetString());
         Assert.True(byFile.GetProperty("isBuiltIn").GetBoolean());
         Assert.Equal("****@example.com", byFile.GetProperty("maskedValue").GetString());
-        Assert.Single(page.GetProperty("items").EnumerateArray());
+        Assert.NotEqual(Guid.Empty, Assert.Single(page.GetProperty("items").EnumerateArray()).GetProperty("findingId").GetGuid());
         Assert.True(page.GetProperty("totalRecords").GetInt32() >= 1);
         Assert.Empty(otherDay.EnumerateArray());
     }

@@ -141,7 +141,7 @@ public class DashboardRepository
                 LastScanOnUtc
             FROM MachineActivity
             ORDER BY
-            """ + $" {MachineSortColumns[sort]} {direction}, MachineName" +
+            """ + $" {MachineSortColumns[sort]} {direction}, MachineName, AgentId" +
             """
 
             OFFSET @Offset ROWS

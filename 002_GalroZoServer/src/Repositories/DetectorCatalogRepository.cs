@@ -161,7 +161,7 @@ ORDER BY
             request.RiskLevel.Trim();
 
         var regexPattern =
-            request.RegexPattern.Trim();
+            request.RegexPattern;
 
         var detectorCode =
             GenerateDetectorCode(
@@ -690,7 +690,7 @@ WHERE
             request.RiskLevel.Trim();
 
         var regexPattern =
-            request.RegexPattern.Trim();
+            request.RegexPattern;
 
         var piiCategory =
             GetPiiCategory(category);

@@ -563,7 +563,8 @@ public class ScanJobRepository
         ) A
 
         ORDER BY
-            A.AgentName
+            A.AgentName,
+            A.AgentId
 
         OFFSET @Offset ROWS
         FETCH NEXT @PageSize ROWS ONLY;

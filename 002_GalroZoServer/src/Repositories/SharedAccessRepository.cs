@@ -220,7 +220,7 @@ public class SharedAccessRepository
                 OR A.AgentName LIKE '%' + @Search + '%'
                 OR A.MachineName LIKE '%' + @Search + '%'
             )
-            ORDER BY A.AgentName
+            ORDER BY A.AgentName, A.AgentId
             OFFSET @Offset ROWS
             FETCH NEXT @PageSize ROWS ONLY;
             """,
