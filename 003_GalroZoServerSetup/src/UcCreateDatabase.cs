@@ -1,4 +1,6 @@
 using Microsoft.Data.SqlClient;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
@@ -277,6 +279,6 @@ WHERE name = @DatabaseName", connection);
             root.GetProperty("Username").GetString() ?? "";
 
         _password =
-            root.GetProperty("Password").GetString() ?? "";
+            Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(root.GetProperty("Password").GetString() ?? ""), null, DataProtectionScope.CurrentUser));
     }
 }

@@ -1,4 +1,6 @@
 using Microsoft.Data.SqlClient;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -269,8 +271,9 @@ public partial class UcDatabaseConfiguration : UserControl
         root["Username"] =
             Username;
 
+        // The password is stored encrypted for the current user (DPAPI), never as plain text.
         root["Password"] =
-            Password;
+            Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.CurrentUser));
 
         string json =
             root.ToJsonString(
@@ -349,7 +352,7 @@ public partial class UcDatabaseConfiguration : UserControl
                     out var password))
             {
                 txtPassword.Text =
-                    password.GetString() ?? "";
+                    Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(password.GetString() ?? ""), null, DataProtectionScope.CurrentUser));
             }
         }
         catch

@@ -1,4 +1,6 @@
 using Microsoft.Data.SqlClient;
+using System.Security.Cryptography;
+using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -374,8 +376,7 @@ public partial class UcInitializeSystem : UserControl
             .GetString() ?? "";
 
         _password =
-            root.GetProperty("Password")
-            .GetString() ?? "";
+            Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(root.GetProperty("Password").GetString() ?? ""), null, DataProtectionScope.CurrentUser));
 
         SqlConnectionStringBuilder builder =
             new()

@@ -136,8 +136,12 @@ public sealed class SetupWizardTests : IDisposable
         _wizard.ShowPage(3);
         var configuration = Page<UcDatabaseConfiguration>();
         configuration.SetSqlServerInstance("localhost");
+        Ui.Field<ComboBox>(configuration, "cmbAuthentication").SelectedItem = "SQL Server Authentication";
+        Ui.Field<TextBox>(configuration, "txtUsername").Text = "sa";
+        Ui.Field<TextBox>(configuration, "txtPassword").Text = "Setup Secret 1";
         Ui.Click(configuration, "btnTestConnection");
         var saved = File.ReadAllText(Path.Combine(BaseDirectory, "serverinstallsettings.json"));
+        var reloaded = new UcDatabaseConfiguration().Password;
 
         configuration.SetSqlServerInstance(Environment.MachineName + @"\MISSING");
         Ui.Click(configuration, "btnTestConnection");
@@ -148,6 +152,8 @@ public sealed class SetupWizardTests : IDisposable
 
         Assert.Contains("\"SqlServerInstance\": \"localhost\"", saved);
         Assert.Contains("\"DatabaseName\": \"GalroZo\"", saved);
+        Assert.DoesNotContain("Setup Secret 1", saved);
+        Assert.Equal("Setup Secret 1", reloaded);
         Assert.False(missingInstance);
         Assert.False(configuration.ConnectionSuccessful);
         Assert.Contains(Ui.Messages, m => m.Contains("The server was not found or was not accessible"));
