@@ -51,9 +51,13 @@ public sealed class ScreenJobTests : IClassFixture<AdminFixture>, IDisposable
         Ui.PumpUntil(() => files.Text != "--");
         var grid = Grid(dashboard, "dgvMachineActivity", 10);
         var firstPage = grid.Rows[0].Cells["colMachine"].Value;
+        var pages = Ui.Field<FlowLayoutPanel>(dashboard, "flpMachinePages");
+        var pageButton = pages.Controls[0];
 
         Ui.Click(dashboard, "btnMachineNext");
         Ui.PumpUntil(() => grid.Rows.Count == 1);
+        ((Button)pages.Controls[0]).PerformClick();
+        Ui.PumpUntil(() => grid.Rows.Count == 10);
         Ui.Call(dashboard, "DgvMachineActivity_ColumnHeaderMouseClick", grid,
             new DataGridViewCellMouseEventArgs(grid.Columns["colMachine"].Index, -1, 0, 0, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0)));
         Ui.PumpUntil(() => Equals(grid.Rows[0].Cells["colMachine"].Value, "MACHINE0"));
@@ -63,6 +67,7 @@ public sealed class ScreenJobTests : IClassFixture<AdminFixture>, IDisposable
         Assert.Equal(figures.GetProperty("totalFindings").GetInt32().ToString(), Ui.Field<Label>(dashboard, "lblFindingsValue").Text);
         Assert.Equal(figures.GetProperty("unprocessedFiles").GetInt32().ToString(), Ui.Field<Label>(dashboard, "lblNeedsAttentionValue").Text);
         Assert.Equal(Environment.MachineName, firstPage);
+        Assert.True(pageButton.IsDisposed);
         Assert.Equal("asc", Ui.Field<string>(dashboard, "_machineSortDirection"));
     }
 
@@ -122,11 +127,28 @@ public sealed class ScreenJobTests : IClassFixture<AdminFixture>, IDisposable
         var saved = JsonSerializer.Deserialize<ScanPolicySettings>(
             _fixture.Client.Get($"/api/agent-scan-policy/{_fixture.AgentId}").Result.GetProperty("policyJson").GetString()!)!;
 
+        // With the server out of reach, choosing the agent again leaves the editor disabled and
+        // blank instead of holding the policy shown before.
+        var folders = Ui.Field<ListBox>(policy, "lstAdditionalFolders");
+        var shown = folders.Items.Cast<string>().ToList();
+        var config = File.ReadAllText(AdminFixture.ServerConfig);
+        File.WriteAllText(AdminFixture.ServerConfig, "{\"ServerAddress\":\"127.0.0.1\",\"ServerPort\":7009}");
+        try
+        {
+            Ui.Call(policy, "cmbAgents_SelectedIndexChanged", agents, EventArgs.Empty);
+            Ui.PumpUntil(() => folders.Items.Count == 0);
+        }
+        finally
+        {
+            File.WriteAllText(AdminFixture.ServerConfig, config);
+        }
+
         Assert.False(loaded);
-        Assert.Equal(new[] { _fixture.Samples }, Ui.Field<ListBox>(policy, "lstAdditionalFolders").Items.Cast<string>());
+        Assert.Equal(new[] { _fixture.Samples }, shown);
         Assert.Equal(new[] { _fixture.Samples }, saved.AdditionalFolders);
         Assert.False(saved.ScanAllFixedDrives);
         Assert.False(saved.ScanPdfFiles);
+        Assert.False(Ui.Field<Button>(policy, "btnSavePolicy").Enabled);
     }
 
     [Fact]
@@ -138,10 +160,19 @@ public sealed class ScreenJobTests : IClassFixture<AdminFixture>, IDisposable
         Show(details);
 
         var grid = Grid(details, "dgvUnprocessedFiles");
+        var file = (ScannedFile)grid.Rows[0].DataBoundItem;
+        var zone = Environment.GetEnvironmentVariable("TZ");
+        Environment.SetEnvironmentVariable("TZ", "Asia/Kolkata");
+        TimeZoneInfo.ClearCachedData();
+        var processed = grid.Rows[0].Cells["colProcessed"].FormattedValue;
+        var expected = file.ProcessedOnUtc!.Value.ToLocalTime().ToString("dd MMM yyyy HH:mm");
+        Environment.SetEnvironmentVariable("TZ", zone);
+        TimeZoneInfo.ClearCachedData();
 
         Assert.Equal("2", Ui.Field<Label>(details, "lblFilesProcessedValue").Text);
-        Assert.Equal("scan.pdf", ((ScannedFile)grid.Rows[0].DataBoundItem).FileName);
+        Assert.Equal("scan.pdf", file.FileName);
         Assert.Equal("1 unprocessed file", Ui.Field<Label>(details, "lblUnprocessedCount").Text);
+        Assert.Equal(expected, processed);
     }
 
     [Fact]

@@ -289,11 +289,12 @@ public class UcAgentScanHistory : UserControl
             }
 
             // If the total shrank since the last load (records removed on the server), the page
-            // index is pulled back to the last page, but the rows shown are still the ones
-            // returned for the old page number until the next load.
+            // index is pulled back to the last page and that page is loaded.
             if (_currentPage > _totalPages)
             {
                 _currentPage = _totalPages;
+                await LoadHistoryAsync();
+                return;
             }
 
             UpdatePagingControls();
@@ -427,6 +428,11 @@ public class UcAgentScanHistory : UserControl
         if (disposing && (components != null))
         {
             components.Dispose();
+        }
+
+        if (disposing)
+        {
+            _httpClient.Dispose();
         }
 
         base.Dispose(disposing);

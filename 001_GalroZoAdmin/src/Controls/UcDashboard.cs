@@ -78,6 +78,7 @@ public class UcDashboard : UserControl
 
         try
         {
+            var requested = (_machinePage, _machineSort, _machineSortDirection);
             var response = await _dashboardClient.GetDashboardAsync(
                 UcSettings.ServerUrl,
                 _machinePage,
@@ -95,7 +96,7 @@ public class UcDashboard : UserControl
             // empty. Example: on page 4 when the total drops to 3 pages, page 3 is requested.
             if (response.MachineTotalPages > 0 && _machinePage > response.MachineTotalPages)
             {
-                _machinePage = response.MachineTotalPages;
+                _machinePage = requested._machinePage = response.MachineTotalPages;
                 response = await _dashboardClient.GetDashboardAsync(
                     UcSettings.ServerUrl,
                     _machinePage,
@@ -107,6 +108,13 @@ public class UcDashboard : UserControl
                     ShowUnavailable();
                     return;
                 }
+            }
+
+            // A page or sort change made while this load ran would be overwritten by this reply,
+            // so the reply is dropped and the next tick loads the change.
+            if (requested != (_machinePage, _machineSort, _machineSortDirection))
+            {
+                return;
             }
 
             lblFilesScannedValue.Text = response.FilesScanned.ToString();
@@ -314,6 +322,14 @@ public class UcDashboard : UserControl
         flpMachinePages.SuspendLayout();
         try
         {
+            // The old buttons and the fonts made for them are released before new ones are made.
+            foreach (var oldButton in flpMachinePages.Controls.Cast<Control>().ToList())
+            {
+                var oldFont = oldButton.Font;
+                oldButton.Dispose();
+                oldFont.Dispose();
+            }
+
             flpMachinePages.Controls.Clear();
 
             // A single page needs no numbered buttons; the panel is still cleared above so buttons
@@ -350,16 +366,17 @@ public class UcDashboard : UserControl
                     ? Color.FromArgb(13, 110, 253)
                     : Color.FromArgb(203, 213, 225);
 
-                // pageNumber is declared inside the loop, so each handler captures its own page
-                // number rather than the final loop value.
+                // The for loop's pageNumber is one variable for all iterations, so each handler
+                // captures its own copy rather than the final loop value.
+                var targetPage = pageNumber;
                 button.Click += async (_, _) =>
                 {
-                    if (_machinePage == pageNumber)
+                    if (_machinePage == targetPage)
                     {
                         return;
                     }
 
-                    _machinePage = pageNumber;
+                    _machinePage = targetPage;
                     await LoadDashboardAsync();
                 };
 

@@ -313,13 +313,13 @@ public partial class UcDetectors : UserControl
         if (!category.Equals("All Categories", StringComparison.OrdinalIgnoreCase))
         {
             query = query.Where(detector =>
-                detector.Category.Equals(category, StringComparison.OrdinalIgnoreCase));
+                string.Equals(detector.Category, category, StringComparison.OrdinalIgnoreCase));
         }
 
         if (!risk.Equals("All Risk Levels", StringComparison.OrdinalIgnoreCase))
         {
             query = query.Where(detector =>
-                detector.DefaultRiskLevel.Equals(risk, StringComparison.OrdinalIgnoreCase));
+                string.Equals(detector.DefaultRiskLevel, risk, StringComparison.OrdinalIgnoreCase));
         }
 
         if (type.Equals("Built-in", StringComparison.OrdinalIgnoreCase))

@@ -863,8 +863,13 @@ namespace GalroZo.Admin.Controls
         }
 
         /// <summary>
-        /// Each call draws a new icon bitmap. The image column shows it in every row, regardless of
-        /// the bound data.
+        /// The eye is drawn once and shared by every view column, which are cleared and made again
+        /// on each drill-down.
+        /// </summary>
+        private static readonly Bitmap EyeIcon = CreateEyeIcon();
+
+        /// <summary>
+        /// The image column shows the eye icon in every row, regardless of the bound data.
         /// </summary>
         private void AddViewColumn()
         {
@@ -872,7 +877,7 @@ namespace GalroZo.Admin.Controls
             {
                 Name = "colView",
                 HeaderText = "View",
-                Image = CreateEyeIcon(),
+                Image = EyeIcon,
                 ImageLayout = DataGridViewImageCellLayout.Normal,
                 FillWeight = 38,
                 MinimumWidth = 52,
@@ -952,6 +957,11 @@ namespace GalroZo.Admin.Controls
             if (disposing && components != null)
             {
                 components.Dispose();
+            }
+
+            if (disposing)
+            {
+                _httpClient.Dispose();
             }
 
             base.Dispose(disposing);

@@ -229,12 +229,13 @@ namespace GalroZo.Admin.Controls
                     _totalPages = 1;
                 }
 
-                // If the total shrank since the last load, the page is clamped for the controls,
-                // but the rows shown are still those returned for the old page number, which may
-                // be empty.
+                // If the total shrank since the last load, the page is clamped to the last page,
+                // and that page is loaded.
                 if (_currentPage > _totalPages)
                 {
                     _currentPage = _totalPages;
+                    await LoadHistoryAsync();
+                    return;
                 }
 
                 UpdatePagingControls();

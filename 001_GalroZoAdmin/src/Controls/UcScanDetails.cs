@@ -16,7 +16,7 @@ namespace GalroZo.Admin.Controls;
 public class UcScanDetails : UserControl
 {
     /// <summary>
-    /// Created by this control and never disposed by it.
+    /// Created by this control and disposed with it.
     /// </summary>
     private readonly HttpClient _httpClient;
     private readonly ScannedFileClient _scannedFileClient;
@@ -64,6 +64,7 @@ public class UcScanDetails : UserControl
 
         btnBack.Click += btnBack_Click;
         Load += UcScanDetails_Load;
+        dgvUnprocessedFiles.CellFormatting += dgvUnprocessedFiles_CellFormatting;
     }
 
     public event EventHandler? BackRequested;
@@ -191,6 +192,19 @@ public class UcScanDetails : UserControl
         }
     }
 
+    /// <summary>
+    /// Processed times are stored in UTC and shown in the machine's local zone, as the summary's
+    /// times are.
+    /// </summary>
+    private void dgvUnprocessedFiles_CellFormatting(object? sender, DataGridViewCellFormattingEventArgs e)
+    {
+        if (e.ColumnIndex == dgvUnprocessedFiles.Columns["colProcessed"].Index && e.Value is DateTime processedOnUtc)
+        {
+            e.Value = processedOnUtc.ToLocalTime().ToString(e.CellStyle.Format);
+            e.FormattingApplied = true;
+        }
+    }
+
     private void SetLoadingState(bool isLoading)
     {
         // Back is disabled while loading so the user cannot leave the screen while the request is
@@ -205,6 +219,11 @@ public class UcScanDetails : UserControl
         if (disposing && components != null)
         {
             components.Dispose();
+        }
+
+        if (disposing)
+        {
+            _httpClient.Dispose();
         }
 
         base.Dispose(disposing);
@@ -449,8 +468,8 @@ public class UcScanDetails : UserControl
         pnlUnprocessedCard.Controls.Add(lblUnprocessedTitle);
         pnlUnprocessedCard.Controls.Add(lblUnprocessedDescription);
         pnlUnprocessedCard.Controls.Add(lblUnprocessedCount);
-        pnlUnprocessedCard.Controls.Add(dgvUnprocessedFiles);
         pnlUnprocessedCard.Controls.Add(lblLoading);
+        pnlUnprocessedCard.Controls.Add(dgvUnprocessedFiles);
 
         BackColor = Color.FromArgb(248, 250, 252);
         Controls.Add(btnBack);

@@ -264,9 +264,13 @@ namespace GalroZo.Admin.Controls
                     _totalPages = 1;
 
                 // Pulls the page number back when the total has shrunk since the last load, so the
-                // pager never reads past the last page.
+                // pager never reads past the last page, and loads that page.
                 if (_currentPage > _totalPages)
+                {
                     _currentPage = _totalPages;
+                    await LoadAgentSummaryAsync();
+                    return;
+                }
 
                 UpdatePagingControls();
 

@@ -170,6 +170,11 @@ public class UcScanManagement : UserControl
             components.Dispose();
         }
 
+        if (disposing)
+        {
+            _httpClient.Dispose();
+        }
+
         base.Dispose(disposing);
     }
 
@@ -265,7 +270,7 @@ public class UcScanManagement : UserControl
         lblAgent.Text = "Select Agent";
         lblAgent.TextAlign = ContentAlignment.MiddleLeft;
 
-        cmbAgents.Dock = DockStyle.Fill;
+        cmbAgents.Dock = DockStyle.None;
         cmbAgents.DropDownStyle = ComboBoxStyle.DropDownList;
         cmbAgents.FlatStyle = FlatStyle.Standard;
         cmbAgents.Font = new Font("Poppins", 8.5f);
@@ -288,7 +293,7 @@ public class UcScanManagement : UserControl
         lblPolicy.Text = "Assigned Policy";
         lblPolicy.TextAlign = ContentAlignment.MiddleLeft;
 
-        txtPolicy.Dock = DockStyle.Fill;
+        txtPolicy.Dock = DockStyle.None;
         txtPolicy.BackColor = Color.FromArgb(248, 250, 252);
         txtPolicy.BorderStyle = BorderStyle.FixedSingle;
         txtPolicy.Font = new Font("Poppins", 8.5f);

@@ -133,14 +133,25 @@ public class UcScanPolicy : UserControl
         }
 
         // The controls stay disabled while the request runs, so edits cannot be made to values
-        // that the loaded policy is about to overwrite. They are enabled again whether or not the
-        // load succeeded.
+        // that the loaded policy is about to overwrite. They are enabled again only once this
+        // agent's policy has loaded; a failed load leaves the editor disabled and blank, so no
+        // other agent's policy can be saved to this one.
         SetPolicyControlsEnabled(false);
-        await LoadAgentPolicyAsync(agentId);
-        SetPolicyControlsEnabled(true);
+        if (await LoadAgentPolicyAsync(agentId))
+        {
+            SetPolicyControlsEnabled(true);
+        }
+        else if (Equals(cmbAgents.SelectedValue, agentId))
+        {
+            ClearPolicyControls();
+        }
     }
 
-    private async Task LoadAgentPolicyAsync(Guid agentId)
+    /// <summary>
+    /// Returns false when the policy was not loaded, or when another agent was selected while the
+    /// request ran; that late reply is dropped, and the newer selection's own load fills the form.
+    /// </summary>
+    private async Task<bool> LoadAgentPolicyAsync(Guid agentId)
     {
         try
         {
@@ -150,17 +161,21 @@ public class UcScanPolicy : UserControl
 
             var response = await _httpClient.GetAsync(url);
 
+            if (!Equals(cmbAgents.SelectedValue, agentId))
+            {
+                return false;
+            }
+
             // An agent with no stored policy gets a default ScanPolicySettings, so the
             // administrator can create one from scratch instead of seeing an error.
             if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
             {
                 _policy = new ScanPolicySettings();
                 LoadPolicy();
-                return;
+                return true;
             }
 
-            // On any other failure the method returns before LoadPolicy, so the controls keep
-            // whatever they showed before.
+            // On any other failure the method returns before LoadPolicy.
             if (!response.IsSuccessStatusCode)
             {
                 var error = await response.Content.ReadAsStringAsync();
@@ -174,11 +189,16 @@ public class UcScanPolicy : UserControl
                     MessageBoxButtons.OK,
                     MessageBoxIcon.Error);
 
-                return;
+                return false;
             }
 
             var payload =
                 await response.Content.ReadFromJsonAsync<AgentScanPolicyResponse>();
+
+            if (!Equals(cmbAgents.SelectedValue, agentId))
+            {
+                return false;
+            }
 
             // A missing body or a blank PolicyJson is treated like a missing policy, and the
             // defaults are shown.
@@ -204,6 +224,7 @@ public class UcScanPolicy : UserControl
             }
 
             LoadPolicy();
+            return true;
         }
         catch (Exception ex)
         {
@@ -212,6 +233,7 @@ public class UcScanPolicy : UserControl
                 "Scan Policy",
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Error);
+            return false;
         }
     }
 
@@ -627,6 +649,11 @@ public class UcScanPolicy : UserControl
         if (disposing && components != null)
         {
             components.Dispose();
+        }
+
+        if (disposing)
+        {
+            _httpClient.Dispose();
         }
 
         base.Dispose(disposing);

@@ -136,15 +136,16 @@ public partial class UcScannedFileDetails : UserControl
             return;
         }
 
+        var scannedFile = _scannedFile;
         try
         {
             SetFindingsLoadingState();
 
-            // After the await, the null check re-reads _scannedFile; the request still uses the
-            // job and file ids read before it started, so a second SetScannedFile call while one
-            // is in flight can let either response finish last and fill the grid.
+            // The request uses the job and file ids read before it started. When SetScannedFile
+            // is called again while it is in flight, its late reply, or its failure, is dropped,
+            // so only the file now shown fills the grid.
             var findingDetails = await LoadFindingDetailsAsync();
-            if (_scannedFile is null)
+            if (_scannedFile != scannedFile)
             {
                 return;
             }
@@ -184,6 +185,11 @@ public partial class UcScannedFileDetails : UserControl
         }
         catch (Exception ex)
         {
+            if (_scannedFile != scannedFile)
+            {
+                return;
+            }
+
             lblPiiCountValue.Text = "-";
             lblCustomCountValue.Text = "-";
             // _scannedFile may be null here, so the null-conditional is needed;

@@ -83,6 +83,9 @@ namespace GalroZo.Admin.Controls
             try
             {
                 SetBusyState(true);
+                // The load reads the search box itself, so a search still waiting on the debounce
+                // timer would only start a second, overlapping load.
+                _searchTimer.Stop();
 
                 var search = txtAgentSearch.Text.Trim();
 

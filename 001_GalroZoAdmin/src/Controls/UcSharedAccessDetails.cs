@@ -271,8 +271,10 @@ public class UcSharedAccessDetails : UserControl
     private void btnClear_Click(object? sender, EventArgs e)
     {
         // Clearing non-empty text raises TextChanged, which rebinds from page 1. Empty text raises
-        // nothing, so the grid is left as it is.
+        // nothing, so the grid is rebound here.
         _currentPage = 1;
+        if (txtSearch.TextLength == 0)
+            BindGrid();
 
         txtSearch.Clear();
         txtSearch.Focus();
