@@ -1,6 +1,5 @@
 using Microsoft.Data.SqlClient;
-using System.Security.Cryptography;
-using System.Text;
+using GalroZo.Server.Setup.Configuration;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 
@@ -279,6 +278,6 @@ WHERE name = @DatabaseName", connection);
             root.GetProperty("Username").GetString() ?? "";
 
         _password =
-            Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(root.GetProperty("Password").GetString() ?? ""), null, DataProtectionScope.CurrentUser));
+            ServerInstallationSettings.UnprotectPassword(root.GetProperty("Password").GetString() ?? "");
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.Data.SqlClient;
-using System.Security.Cryptography;
-using System.Text;
+using GalroZo.Server.Setup.Configuration;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -271,9 +270,8 @@ public partial class UcDatabaseConfiguration : UserControl
         root["Username"] =
             Username;
 
-        // The password is stored encrypted for the current user (DPAPI), never as plain text.
         root["Password"] =
-            Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(Password), null, DataProtectionScope.CurrentUser));
+            ServerInstallationSettings.ProtectPassword(Password);
 
         string json =
             root.ToJsonString(
@@ -352,7 +350,7 @@ public partial class UcDatabaseConfiguration : UserControl
                     out var password))
             {
                 txtPassword.Text =
-                    Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(password.GetString() ?? ""), null, DataProtectionScope.CurrentUser));
+                    ServerInstallationSettings.UnprotectPassword(password.GetString() ?? "");
             }
         }
         catch
