@@ -18,8 +18,7 @@ namespace GalroZo.Server.Repositories
         /// </summary>
         public async Task<Guid> CreateCommandAsync(Guid agentId, string commandType)
         {
-            var commandId = await CreateCommandAsync(agentId, commandType, null);
-            return commandId;
+            return await CreateCommandAsync(agentId, commandType, null);
         }
 
         public async Task<Guid> CreateCommandAsync(
