@@ -202,10 +202,10 @@ public class UcDashboard : UserControl
         // Clamped at zero so a server reporting more active than registered agents does not show a
         // negative inactive count.
         var inactive = Math.Max(0, response.TotalAgents - response.ActiveAgents);
-        SetAgentGlanceRow(lblAgentStatus1, "Registered", response.TotalAgents);
-        SetAgentGlanceRow(lblAgentStatus2, "Active", response.ActiveAgents);
-        SetAgentGlanceRow(lblAgentStatus3, "Inactive", inactive);
-        SetAgentGlanceRow(lblAgentStatus4, "Scans Running", response.RunningScans);
+        SetAgentGlanceRow(lblRegisteredAgents, "Registered", response.TotalAgents);
+        SetAgentGlanceRow(lblActiveAgents, "Active", response.ActiveAgents);
+        SetAgentGlanceRow(lblInactiveAgents, "Inactive", inactive);
+        SetAgentGlanceRow(lblScansRunning, "Scans Running", response.RunningScans);
     }
 
     private static void SetAgentGlanceRow(Label label, string caption, int value)
@@ -565,10 +565,10 @@ public class UcDashboard : UserControl
         lblLowRiskValue.Text = "--";
         lblProcessedFilesValue.Text = "--";
         lblUnprocessedFilesValue.Text = "--";
-        lblAgentStatus1.Text = "--";
-        lblAgentStatus2.Text = "--";
-        lblAgentStatus3.Text = "--";
-        lblAgentStatus4.Text = "--";
+        lblRegisteredAgents.Text = "--";
+        lblActiveAgents.Text = "--";
+        lblInactiveAgents.Text = "--";
+        lblScansRunning.Text = "--";
 
         dgvMachineActivity.Rows.Clear();
         dgvMachineActivity.Visible = false;
@@ -704,10 +704,10 @@ public class UcDashboard : UserControl
         this.pnlAgentsGlance = new System.Windows.Forms.Panel();
         this.lblAgentsGlanceTitle = new System.Windows.Forms.Label();
         this.lblAgentsGlanceDescription = new System.Windows.Forms.Label();
-        this.lblAgentStatus1 = new System.Windows.Forms.Label();
-        this.lblAgentStatus2 = new System.Windows.Forms.Label();
-        this.lblAgentStatus3 = new System.Windows.Forms.Label();
-        this.lblAgentStatus4 = new System.Windows.Forms.Label();
+        this.lblRegisteredAgents = new System.Windows.Forms.Label();
+        this.lblActiveAgents = new System.Windows.Forms.Label();
+        this.lblInactiveAgents = new System.Windows.Forms.Label();
+        this.lblScansRunning = new System.Windows.Forms.Label();
         ((System.ComponentModel.ISupportInitialize)(this.dgvMachineActivity)).BeginInit();
         this.SuspendLayout();
         // 
@@ -1173,16 +1173,16 @@ public class UcDashboard : UserControl
         for (var i = 0; i < 4; i++) tlpAgentsGlance.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 25F));
 
         var pnlAgentsHeader = CreateSectionHeader(this.lblAgentsGlanceTitle, this.lblAgentsGlanceDescription, "Agents at a Glance", "Current status of registered agents");
-        ConfigureStatusRow(this.lblAgentStatus1);
-        ConfigureStatusRow(this.lblAgentStatus2);
-        ConfigureStatusRow(this.lblAgentStatus3);
-        ConfigureStatusRow(this.lblAgentStatus4);
+        ConfigureStatusRow(this.lblRegisteredAgents);
+        ConfigureStatusRow(this.lblActiveAgents);
+        ConfigureStatusRow(this.lblInactiveAgents);
+        ConfigureStatusRow(this.lblScansRunning);
 
         tlpAgentsGlance.Controls.Add(pnlAgentsHeader, 0, 0);
-        tlpAgentsGlance.Controls.Add(this.lblAgentStatus1, 0, 1);
-        tlpAgentsGlance.Controls.Add(this.lblAgentStatus2, 0, 2);
-        tlpAgentsGlance.Controls.Add(this.lblAgentStatus3, 0, 3);
-        tlpAgentsGlance.Controls.Add(this.lblAgentStatus4, 0, 4);
+        tlpAgentsGlance.Controls.Add(this.lblRegisteredAgents, 0, 1);
+        tlpAgentsGlance.Controls.Add(this.lblActiveAgents, 0, 2);
+        tlpAgentsGlance.Controls.Add(this.lblInactiveAgents, 0, 3);
+        tlpAgentsGlance.Controls.Add(this.lblScansRunning, 0, 4);
 
         this.pnlAgentsGlance.Controls.Add(tlpAgentsGlance);
 
@@ -1501,8 +1501,8 @@ public class UcDashboard : UserControl
         private System.Windows.Forms.Panel pnlAgentsGlance = null!;
         private Label lblAgentsGlanceTitle = null!;
         private Label lblAgentsGlanceDescription = null!;
-        private Label lblAgentStatus1 = null!;
-        private Label lblAgentStatus2 = null!;
-        private Label lblAgentStatus3 = null!;
-        private Label lblAgentStatus4 = null!;
+        private Label lblRegisteredAgents = null!;
+        private Label lblActiveAgents = null!;
+        private Label lblInactiveAgents = null!;
+        private Label lblScansRunning = null!;
 }
