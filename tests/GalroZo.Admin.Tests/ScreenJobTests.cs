@@ -180,14 +180,14 @@ public sealed class ScreenJobTests : IClassFixture<AdminFixture>, IDisposable
     {
         var job = _fixture.Scan();
         var findings = Show(new UcFindings());
-        var grid = Grid(findings, "dgvAgents", 0);
+        var grid = Grid(findings, "dgvResults", 0);
         Ui.Field<DateTimePicker>(findings, "dtpFindingDate").Value = job.GetProperty("startedOnUtc").GetDateTime().Date;
         Ui.Click(findings, "btnLoad");
 
         foreach (var level in new[] { typeof(FindingAgentSummary), typeof(FindingScanSummary), typeof(FindingFileSummary) })
         {
             Ui.PumpUntil(() => grid.Rows.Count > 0 && grid.Rows[0].DataBoundItem?.GetType() == level);
-            Ui.ClickCell(findings, "dgvAgents", "dgvAgents_CellContentClick", "colView");
+            Ui.ClickCell(findings, "dgvResults", "dgvResults_CellContentClick", "colView");
         }
 
         Ui.PumpUntil(() => grid.Rows.Count > 0 && grid.Rows[0].DataBoundItem is FindingDetailItem);

@@ -12,7 +12,7 @@ using GalroZo.Shared.Models;
 namespace GalroZo.Admin.Controls
 {
     /// <summary>
-    /// Drill-down browser over one reused grid (dgvAgents). It walks four levels (Agents, Scans,
+    /// Drill-down browser over one reused grid (dgvResults). It walks four levels (Agents, Scans,
     /// Files, Details) and swaps the columns and the data source at each step. The _selected*
     /// fields remember the path taken, so Back and Refresh can rebuild a level.
     /// </summary>
@@ -45,12 +45,12 @@ namespace GalroZo.Admin.Controls
         private DateTimePicker dtpFindingDate;
         private Button btnLoad;
         private Button btnRefresh;
-        private Panel pnlAgentsCard;
-        private Label lblAgentsTitle;
-        private Label lblAgentsDescription;
-        private Label lblAgentsPath;
-        private Button btnBackToAgents;
-        private DataGridView dgvAgents;
+        private Panel pnlResultsCard;
+        private Label lblResultsTitle;
+        private Label lblResultsDescription;
+        private Label lblResultsPath;
+        private Button btnBack;
+        private DataGridView dgvResults;
         private DataGridViewTextBoxColumn colAgentName;
         private DataGridViewTextBoxColumn colMachineName;
         private DataGridViewTextBoxColumn colScanCount;
@@ -79,14 +79,14 @@ namespace GalroZo.Admin.Controls
 
             btnLoad.Click += btnLoad_Click;
             btnRefresh.Click += btnRefresh_Click;
-            btnBackToAgents.Click += btnBackToAgents_Click;
+            btnBack.Click += btnBack_Click;
 
             // Drill-down works only through the "colView" image column. Double-click is a shortcut
             // at the agent level only.
-            dgvAgents.CellContentClick += dgvAgents_CellContentClick;
-            dgvAgents.CellDoubleClick += dgvAgents_CellDoubleClick;
-            dgvAgents.CellMouseEnter += dgvAgents_CellMouseEnter;
-            dgvAgents.CellMouseLeave += dgvAgents_CellMouseLeave;
+            dgvResults.CellContentClick += dgvResults_CellContentClick;
+            dgvResults.CellDoubleClick += dgvResults_CellDoubleClick;
+            dgvResults.CellMouseEnter += dgvResults_CellMouseEnter;
+            dgvResults.CellMouseLeave += dgvResults_CellMouseLeave;
         }
 
         private async void UcFindings_Load(object sender, EventArgs e)
@@ -163,7 +163,7 @@ namespace GalroZo.Admin.Controls
         /// levels above it. For example, LoadFilesAsync leaves _selectedAgentId and
         /// _selectedAgentName alone, so Back from Files can reload that agent's scans.
         /// </summary>
-        private async void btnBackToAgents_Click(object sender, EventArgs e)
+        private async void btnBack_Click(object sender, EventArgs e)
         {
             switch (_currentView)
             {
@@ -189,16 +189,16 @@ namespace GalroZo.Admin.Controls
         /// Header clicks arrive with RowIndex -1, and row-header clicks arrive with ColumnIndex -1.
         /// Both are ignored.
         /// </summary>
-        private async void dgvAgents_CellContentClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgvResults_CellContentClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0 || e.ColumnIndex < 0)
                 return;
 
             // The details level adds no "colView" column, so clicks there never drill further.
-            if (dgvAgents.Columns[e.ColumnIndex].Name != "colView")
+            if (dgvResults.Columns[e.ColumnIndex].Name != "colView")
                 return;
 
-            var row = dgvAgents.Rows[e.RowIndex];
+            var row = dgvResults.Rows[e.RowIndex];
 
             switch (_currentView)
             {
@@ -232,7 +232,7 @@ namespace GalroZo.Admin.Controls
             }
         }
 
-        private async void dgvAgents_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
+        private async void dgvResults_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
         {
             if (e.RowIndex < 0)
                 return;
@@ -242,7 +242,7 @@ namespace GalroZo.Admin.Controls
             if (_currentView != FindingViewLevel.Agents)
                 return;
 
-            var row = dgvAgents.Rows[e.RowIndex];
+            var row = dgvResults.Rows[e.RowIndex];
 
             if (row.DataBoundItem is not FindingAgentSummary agent)
                 return;
@@ -250,23 +250,23 @@ namespace GalroZo.Admin.Controls
             await LoadScansAsync(agent.AgentId, agent.AgentName);
         }
 
-        private void dgvAgents_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
+        private void dgvResults_CellMouseEnter(object sender, DataGridViewCellEventArgs e)
         {
             if (e.ColumnIndex < 0)
                 return;
 
-            if (dgvAgents.Columns[e.ColumnIndex].Name == "colView")
+            if (dgvResults.Columns[e.ColumnIndex].Name == "colView")
             {
-                dgvAgents.Cursor = Cursors.Hand;
+                dgvResults.Cursor = Cursors.Hand;
             }
         }
 
         /// <summary>
         /// Resets the cursor on leaving any cell, so the hand shown over "colView" never sticks.
         /// </summary>
-        private void dgvAgents_CellMouseLeave(object sender, DataGridViewCellEventArgs e)
+        private void dgvResults_CellMouseLeave(object sender, DataGridViewCellEventArgs e)
         {
-            dgvAgents.Cursor = Cursors.Default;
+            dgvResults.Cursor = Cursors.Default;
         }
         /// <summary>
         /// Root level. It clears every remembered selection, so Back and Refresh cannot later reuse
@@ -294,9 +294,9 @@ namespace GalroZo.Admin.Controls
                 // row types with different property names.
                 ConfigureAgentColumns();
 
-                lblAgentsTitle.Text = "Agents with Findings";
-                lblAgentsDescription.Text = "Select the View icon to investigate the scans that produced findings on the selected date.";
-                btnBackToAgents.Visible = false;
+                lblResultsTitle.Text = "Agents with Findings";
+                lblResultsDescription.Text = "Select the View icon to investigate the scans that produced findings on the selected date.";
+                btnBack.Visible = false;
 
                 // Only the calendar day is sent. For example, a picker value of 14:30 on
                 // 2024-03-05 becomes date=2024-03-05.
@@ -313,22 +313,22 @@ namespace GalroZo.Admin.Controls
 
                 // Auto-generation stays off so that only the configured columns appear. Otherwise
                 // every public property of the bound type would add a column.
-                dgvAgents.AutoGenerateColumns = false;
+                dgvResults.AutoGenerateColumns = false;
                 // Clearing the source first forces a full rebind against the new column set. This
                 // matters even when the new list has the same type as the old one.
-                dgvAgents.DataSource = null;
-                dgvAgents.DataSource = agents ?? new List<FindingAgentSummary>();
+                dgvResults.DataSource = null;
+                dgvResults.DataSource = agents ?? new List<FindingAgentSummary>();
 
                 // Binding selects the first row by default. Clearing the selection means no row
                 // looks chosen until the user picks one.
-                if (dgvAgents.Rows.Count > 0)
+                if (dgvResults.Rows.Count > 0)
                 {
-                    dgvAgents.ClearSelection();
+                    dgvResults.ClearSelection();
                 }
             }
             catch (HttpRequestException exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load Agents with findings from GalroZo Server.\r\n\r\n" +
@@ -340,7 +340,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (TaskCanceledException)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "The request timed out.",
@@ -350,7 +350,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (Exception exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load Agents with findings.\r\n\r\n" +
@@ -386,13 +386,13 @@ namespace GalroZo.Admin.Controls
 
                 ConfigureScanColumns();
 
-                lblAgentsTitle.Text = "Scans with Findings";
-                lblAgentsDescription.Text = string.IsNullOrWhiteSpace(agentName)
+                lblResultsTitle.Text = "Scans with Findings";
+                lblResultsDescription.Text = string.IsNullOrWhiteSpace(agentName)
                     ? "Select the View icon to see files containing PII."
                     : $"Agent: {agentName} — select the View icon to see files containing PII.";
 
-                btnBackToAgents.Text = "← Back to Agents";
-                btnBackToAgents.Visible = true;
+                btnBack.Text = "← Back to Agents";
+                btnBack.Visible = true;
 
                 // Read from the picker at request time. If the date is changed while viewing
                 // scans, Refresh queries the new date for the same agent.
@@ -405,16 +405,16 @@ namespace GalroZo.Admin.Controls
 
                 var scans = await _httpClient.GetFromJsonAsync<List<FindingScanSummary>>(url);
 
-                dgvAgents.AutoGenerateColumns = false;
-                dgvAgents.DataSource = null;
-                dgvAgents.DataSource = scans ?? new List<FindingScanSummary>();
+                dgvResults.AutoGenerateColumns = false;
+                dgvResults.DataSource = null;
+                dgvResults.DataSource = scans ?? new List<FindingScanSummary>();
 
-                if (dgvAgents.Rows.Count > 0)
-                    dgvAgents.ClearSelection();
+                if (dgvResults.Rows.Count > 0)
+                    dgvResults.ClearSelection();
             }
             catch (HttpRequestException exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load scans with findings from GalroZo Server.\r\n\r\n" +
@@ -425,7 +425,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (TaskCanceledException)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "The request timed out.",
@@ -435,7 +435,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (Exception exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load scans with findings.\r\n\r\n" +
@@ -470,13 +470,13 @@ namespace GalroZo.Admin.Controls
 
                 ConfigureFileColumns();
 
-                lblAgentsTitle.Text = "Files with PII";
-                lblAgentsDescription.Text = string.IsNullOrWhiteSpace(scanPath)
+                lblResultsTitle.Text = "Files with PII";
+                lblResultsDescription.Text = string.IsNullOrWhiteSpace(scanPath)
                     ? "Files containing sensitive information discovered during the selected scan."
                     : $"Scan: {scanPath} — files containing sensitive information.";
 
-                btnBackToAgents.Text = "← Back to Scans";
-                btnBackToAgents.Visible = true;
+                btnBack.Text = "← Back to Scans";
+                btnBack.Visible = true;
 
                 var url =
                     $"{UcSettings.ServerUrl.TrimEnd('/')}/api/pii-findings/files-by-scan" +
@@ -484,16 +484,16 @@ namespace GalroZo.Admin.Controls
 
                 var files = await _httpClient.GetFromJsonAsync<List<FindingFileSummary>>(url);
 
-                dgvAgents.AutoGenerateColumns = false;
-                dgvAgents.DataSource = null;
-                dgvAgents.DataSource = files ?? new List<FindingFileSummary>();
+                dgvResults.AutoGenerateColumns = false;
+                dgvResults.DataSource = null;
+                dgvResults.DataSource = files ?? new List<FindingFileSummary>();
 
-                if (dgvAgents.Rows.Count > 0)
-                    dgvAgents.ClearSelection();
+                if (dgvResults.Rows.Count > 0)
+                    dgvResults.ClearSelection();
             }
             catch (HttpRequestException exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load files with PII from GalroZo Server.\r\n\r\n" +
@@ -504,7 +504,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (TaskCanceledException)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "The request timed out.",
@@ -514,7 +514,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (Exception exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load files with PII.\r\n\r\n" +
@@ -551,15 +551,15 @@ namespace GalroZo.Admin.Controls
 
                 ConfigureFindingDetailColumns();
 
-                lblAgentsTitle.Text = "PII Findings";
+                lblResultsTitle.Text = "PII Findings";
                 // The path is shown only when a file name is present. A blank name falls back to
                 // the generic text.
-                lblAgentsDescription.Text = string.IsNullOrWhiteSpace(fileName)
+                lblResultsDescription.Text = string.IsNullOrWhiteSpace(fileName)
                     ? "Sensitive information discovered in the selected file."
                     : $"File: {fileName} — {filePath}";
 
-                btnBackToAgents.Text = "← Back to Files";
-                btnBackToAgents.Visible = true;
+                btnBack.Text = "← Back to Files";
+                btnBack.Visible = true;
 
                 var url =
                     $"{UcSettings.ServerUrl.TrimEnd('/')}/api/pii-findings/details-by-file" +
@@ -568,16 +568,16 @@ namespace GalroZo.Admin.Controls
 
                 var details = await _httpClient.GetFromJsonAsync<List<FindingDetailItem>>(url);
 
-                dgvAgents.AutoGenerateColumns = false;
-                dgvAgents.DataSource = null;
-                dgvAgents.DataSource = details ?? new List<FindingDetailItem>();
+                dgvResults.AutoGenerateColumns = false;
+                dgvResults.DataSource = null;
+                dgvResults.DataSource = details ?? new List<FindingDetailItem>();
 
-                if (dgvAgents.Rows.Count > 0)
-                    dgvAgents.ClearSelection();
+                if (dgvResults.Rows.Count > 0)
+                    dgvResults.ClearSelection();
             }
             catch (HttpRequestException exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load PII details from GalroZo Server.\r\n\r\n" +
@@ -588,7 +588,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (TaskCanceledException)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "The request timed out.",
@@ -598,7 +598,7 @@ namespace GalroZo.Admin.Controls
             }
             catch (Exception exception)
             {
-                dgvAgents.DataSource = null;
+                dgvResults.DataSource = null;
 
                 MessageBox.Show(
                     "Unable to load PII details.\r\n\r\n" +
@@ -619,9 +619,9 @@ namespace GalroZo.Admin.Controls
         /// </summary>
         private void ConfigureAgentColumns()
         {
-            dgvAgents.Columns.Clear();
+            dgvResults.Columns.Clear();
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "AgentName",
                 HeaderText = "Agent",
@@ -629,7 +629,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "MachineName",
                 HeaderText = "Machine",
@@ -637,7 +637,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "ScanCount",
                 HeaderText = "Scans",
@@ -645,7 +645,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FilesProcessed",
                 HeaderText = "Files Processed",
@@ -653,7 +653,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FilesWithPii",
                 HeaderText = "Files with PII",
@@ -661,7 +661,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FindingsCount",
                 HeaderText = "Findings",
@@ -669,7 +669,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "LastScanOn",
                 HeaderText = "Last Scan",
@@ -688,11 +688,11 @@ namespace GalroZo.Admin.Controls
 
         private void ConfigureScanColumns()
         {
-            dgvAgents.Columns.Clear();
+            dgvResults.Columns.Clear();
 
             // The minimum widths keep dates and counts readable when the fill layout shrinks the
             // grid.
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "StartedOn",
                 HeaderText = "Started",
@@ -705,7 +705,7 @@ namespace GalroZo.Admin.Controls
                 }
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "ScanPath",
                 HeaderText = "Scan Path",
@@ -714,7 +714,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "Status",
                 HeaderText = "Status",
@@ -723,7 +723,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FilesProcessed",
                 HeaderText = "Files Processed",
@@ -732,7 +732,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FilesWithPii",
                 HeaderText = "Files with PII",
@@ -741,7 +741,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FindingsCount",
                 HeaderText = "Findings",
@@ -750,7 +750,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "CompletedOn",
                 HeaderText = "Completed",
@@ -768,9 +768,9 @@ namespace GalroZo.Admin.Controls
 
         private void ConfigureFileColumns()
         {
-            dgvAgents.Columns.Clear();
+            dgvResults.Columns.Clear();
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FileName",
                 HeaderText = "File Name",
@@ -778,7 +778,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FilePath",
                 HeaderText = "Full Path",
@@ -786,7 +786,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FileType",
                 HeaderText = "Type",
@@ -794,7 +794,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "FindingsCount",
                 HeaderText = "Findings",
@@ -802,7 +802,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "HighestRisk",
                 HeaderText = "Highest Risk",
@@ -819,9 +819,9 @@ namespace GalroZo.Admin.Controls
         /// </summary>
         private void ConfigureFindingDetailColumns()
         {
-            dgvAgents.Columns.Clear();
+            dgvResults.Columns.Clear();
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "DetectorName",
                 HeaderText = "PII / Detector",
@@ -829,7 +829,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "Category",
                 HeaderText = "Category",
@@ -837,7 +837,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "MaskedValue",
                 HeaderText = "Masked Value",
@@ -845,7 +845,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "Location",
                 HeaderText = "Location",
@@ -853,7 +853,7 @@ namespace GalroZo.Admin.Controls
                 ReadOnly = true
             });
 
-            dgvAgents.Columns.Add(new DataGridViewTextBoxColumn
+            dgvResults.Columns.Add(new DataGridViewTextBoxColumn
             {
                 DataPropertyName = "RiskLevel",
                 HeaderText = "Risk",
@@ -873,7 +873,7 @@ namespace GalroZo.Admin.Controls
         /// </summary>
         private void AddViewColumn()
         {
-            dgvAgents.Columns.Add(new DataGridViewImageColumn
+            dgvResults.Columns.Add(new DataGridViewImageColumn
             {
                 Name = "colView",
                 HeaderText = "View",
@@ -948,8 +948,8 @@ namespace GalroZo.Admin.Controls
             dtpFindingDate.Enabled = !busy;
             btnLoad.Enabled = !busy;
             btnRefresh.Enabled = !busy;
-            btnBackToAgents.Enabled = !busy;
-            dgvAgents.Enabled = !busy;
+            btnBack.Enabled = !busy;
+            dgvResults.Enabled = !busy;
         }
 
         protected override void Dispose(bool disposing)
@@ -976,12 +976,12 @@ namespace GalroZo.Admin.Controls
             dtpFindingDate = new DateTimePicker();
             btnLoad = new Button();
             btnRefresh = new Button();
-            pnlAgentsCard = new Panel();
-            lblAgentsTitle = new Label();
-            lblAgentsDescription = new Label();
-            lblAgentsPath = new Label();
-            btnBackToAgents = new Button();
-            dgvAgents = new DataGridView();
+            pnlResultsCard = new Panel();
+            lblResultsTitle = new Label();
+            lblResultsDescription = new Label();
+            lblResultsPath = new Label();
+            btnBack = new Button();
+            dgvResults = new DataGridView();
             colAgentName = new DataGridViewTextBoxColumn();
             colMachineName = new DataGridViewTextBoxColumn();
             colScanCount = new DataGridViewTextBoxColumn();
@@ -990,9 +990,9 @@ namespace GalroZo.Admin.Controls
             colFindingsCount = new DataGridViewTextBoxColumn();
             colLastScanOn = new DataGridViewTextBoxColumn();
 
-            ((ISupportInitialize)dgvAgents).BeginInit();
+            ((ISupportInitialize)dgvResults).BeginInit();
             pnlFilterCard.SuspendLayout();
-            pnlAgentsCard.SuspendLayout();
+            pnlResultsCard.SuspendLayout();
             SuspendLayout();
 
             lblTitle.AutoSize = true;
@@ -1042,58 +1042,58 @@ namespace GalroZo.Admin.Controls
             pnlFilterCard.Controls.Add(btnLoad);
             pnlFilterCard.Controls.Add(btnRefresh);
 
-            pnlAgentsCard.BackColor = Color.White;
-            pnlAgentsCard.BorderStyle = BorderStyle.FixedSingle;
-            pnlAgentsCard.Location = new Point(32, 164);
-            pnlAgentsCard.Name = "pnlAgentsCard";
-            pnlAgentsCard.Size = new Size(936, 387);
-            pnlAgentsCard.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            pnlResultsCard.BackColor = Color.White;
+            pnlResultsCard.BorderStyle = BorderStyle.FixedSingle;
+            pnlResultsCard.Location = new Point(32, 164);
+            pnlResultsCard.Name = "pnlResultsCard";
+            pnlResultsCard.Size = new Size(936, 387);
+            pnlResultsCard.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
 
-            lblAgentsTitle.AutoSize = true;
-            lblAgentsTitle.Font = new Font("Poppins", 11F, FontStyle.Bold);
-            lblAgentsTitle.ForeColor = Color.FromArgb(15, 23, 42);
-            lblAgentsTitle.Location = new Point(20, 11);
-            lblAgentsTitle.Name = "lblAgentsTitle";
-            lblAgentsTitle.Text = "Agents with Findings";
+            lblResultsTitle.AutoSize = true;
+            lblResultsTitle.Font = new Font("Poppins", 11F, FontStyle.Bold);
+            lblResultsTitle.ForeColor = Color.FromArgb(15, 23, 42);
+            lblResultsTitle.Location = new Point(20, 11);
+            lblResultsTitle.Name = "lblResultsTitle";
+            lblResultsTitle.Text = "Agents with Findings";
 
-            lblAgentsDescription.AutoEllipsis = true;
-            lblAgentsDescription.AutoSize = false;
-            lblAgentsDescription.Font = new Font("Poppins", 8F);
-            lblAgentsDescription.ForeColor = Color.FromArgb(71, 85, 105);
-            lblAgentsDescription.Location = new Point(20, 36);
-            lblAgentsDescription.Name = "lblAgentsDescription";
-            lblAgentsDescription.Size = new Size(690, 19);
-            lblAgentsDescription.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            lblAgentsDescription.Text = "Select a date to view Agents that reported findings during scans on that date.";
-            lblAgentsDescription.TextAlign = ContentAlignment.MiddleLeft;
+            lblResultsDescription.AutoEllipsis = true;
+            lblResultsDescription.AutoSize = false;
+            lblResultsDescription.Font = new Font("Poppins", 8F);
+            lblResultsDescription.ForeColor = Color.FromArgb(71, 85, 105);
+            lblResultsDescription.Location = new Point(20, 36);
+            lblResultsDescription.Name = "lblResultsDescription";
+            lblResultsDescription.Size = new Size(690, 19);
+            lblResultsDescription.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            lblResultsDescription.Text = "Select a date to view Agents that reported findings during scans on that date.";
+            lblResultsDescription.TextAlign = ContentAlignment.MiddleLeft;
 
-            lblAgentsPath.AutoEllipsis = true;
-            lblAgentsPath.AutoSize = false;
-            lblAgentsPath.Font = new Font("Poppins", 7.5F);
-            lblAgentsPath.ForeColor = Color.FromArgb(100, 116, 139);
-            lblAgentsPath.Location = new Point(20, 54);
-            lblAgentsPath.Name = "lblAgentsPath";
-            lblAgentsPath.Size = new Size(690, 18);
-            lblAgentsPath.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            lblAgentsPath.Text = "";
-            lblAgentsPath.TextAlign = ContentAlignment.MiddleLeft;
-            lblAgentsPath.Visible = false;
+            lblResultsPath.AutoEllipsis = true;
+            lblResultsPath.AutoSize = false;
+            lblResultsPath.Font = new Font("Poppins", 7.5F);
+            lblResultsPath.ForeColor = Color.FromArgb(100, 116, 139);
+            lblResultsPath.Location = new Point(20, 54);
+            lblResultsPath.Name = "lblResultsPath";
+            lblResultsPath.Size = new Size(690, 18);
+            lblResultsPath.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+            lblResultsPath.Text = "";
+            lblResultsPath.TextAlign = ContentAlignment.MiddleLeft;
+            lblResultsPath.Visible = false;
 
-            ConfigureSecondaryButton(btnBackToAgents, "← Back", 755, 10, 155);
-            btnBackToAgents.Name = "btnBackToAgents";
-            btnBackToAgents.Anchor = AnchorStyles.Top | AnchorStyles.Right;
-            btnBackToAgents.Visible = false;
+            ConfigureSecondaryButton(btnBack, "← Back", 755, 10, 155);
+            btnBack.Name = "btnBack";
+            btnBack.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            btnBack.Visible = false;
 
-            dgvAgents.AllowUserToAddRows = false;
-            dgvAgents.AllowUserToDeleteRows = false;
-            dgvAgents.AllowUserToResizeRows = false;
-            dgvAgents.AutoGenerateColumns = false;
-            dgvAgents.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
-            dgvAgents.BackgroundColor = Color.White;
-            dgvAgents.BorderStyle = BorderStyle.None;
-            dgvAgents.CellBorderStyle = DataGridViewCellBorderStyle.SingleHorizontal;
-            dgvAgents.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
-            dgvAgents.ColumnHeadersDefaultCellStyle = new DataGridViewCellStyle
+            dgvResults.AllowUserToAddRows = false;
+            dgvResults.AllowUserToDeleteRows = false;
+            dgvResults.AllowUserToResizeRows = false;
+            dgvResults.AutoGenerateColumns = false;
+            dgvResults.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
+            dgvResults.BackgroundColor = Color.White;
+            dgvResults.BorderStyle = BorderStyle.None;
+            dgvResults.CellBorderStyle = DataGridViewCellBorderStyle.SingleHorizontal;
+            dgvResults.ColumnHeadersBorderStyle = DataGridViewHeaderBorderStyle.None;
+            dgvResults.ColumnHeadersDefaultCellStyle = new DataGridViewCellStyle
             {
                 BackColor = Color.FromArgb(219, 234, 254),
                 ForeColor = Color.FromArgb(15, 23, 42),
@@ -1103,9 +1103,9 @@ namespace GalroZo.Admin.Controls
                 SelectionForeColor = Color.FromArgb(15, 23, 42),
                 Padding = new Padding(5, 0, 5, 0)
             };
-            dgvAgents.ColumnHeadersHeight = 38;
-            dgvAgents.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
-            dgvAgents.DefaultCellStyle = new DataGridViewCellStyle
+            dgvResults.ColumnHeadersHeight = 38;
+            dgvResults.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.DisableResizing;
+            dgvResults.DefaultCellStyle = new DataGridViewCellStyle
             {
                 BackColor = Color.White,
                 ForeColor = Color.FromArgb(30, 41, 59),
@@ -1115,26 +1115,26 @@ namespace GalroZo.Admin.Controls
                 SelectionForeColor = Color.FromArgb(15, 23, 42),
                 Padding = new Padding(5, 0, 5, 0)
             };
-            dgvAgents.AlternatingRowsDefaultCellStyle = new DataGridViewCellStyle
+            dgvResults.AlternatingRowsDefaultCellStyle = new DataGridViewCellStyle
             {
                 BackColor = Color.FromArgb(248, 250, 252),
                 ForeColor = Color.FromArgb(30, 41, 59),
                 SelectionBackColor = Color.FromArgb(219, 234, 254),
                 SelectionForeColor = Color.FromArgb(15, 23, 42)
             };
-            dgvAgents.EnableHeadersVisualStyles = false;
-            dgvAgents.GridColor = Color.FromArgb(226, 232, 240);
-            dgvAgents.Location = new Point(20, 76);
-            dgvAgents.MultiSelect = false;
-            dgvAgents.Name = "dgvAgents";
-            dgvAgents.ReadOnly = true;
-            dgvAgents.RowHeadersVisible = false;
-            dgvAgents.RowTemplate.Height = 32;
-            dgvAgents.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
-            dgvAgents.Size = new Size(894, 294);
-            dgvAgents.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
-            dgvAgents.ScrollBars = ScrollBars.Both;
-            dgvAgents.Columns.AddRange(new DataGridViewColumn[]
+            dgvResults.EnableHeadersVisualStyles = false;
+            dgvResults.GridColor = Color.FromArgb(226, 232, 240);
+            dgvResults.Location = new Point(20, 76);
+            dgvResults.MultiSelect = false;
+            dgvResults.Name = "dgvResults";
+            dgvResults.ReadOnly = true;
+            dgvResults.RowHeadersVisible = false;
+            dgvResults.RowTemplate.Height = 32;
+            dgvResults.SelectionMode = DataGridViewSelectionMode.FullRowSelect;
+            dgvResults.Size = new Size(894, 294);
+            dgvResults.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            dgvResults.ScrollBars = ScrollBars.Both;
+            dgvResults.Columns.AddRange(new DataGridViewColumn[]
             {
                 colAgentName,
                 colMachineName,
@@ -1188,11 +1188,11 @@ namespace GalroZo.Admin.Controls
             colLastScanOn.ReadOnly = true;
             colLastScanOn.DefaultCellStyle.Format = "dd-MMM-yyyy HH:mm";
 
-            pnlAgentsCard.Controls.Add(lblAgentsTitle);
-            pnlAgentsCard.Controls.Add(lblAgentsDescription);
-            pnlAgentsCard.Controls.Add(lblAgentsPath);
-            pnlAgentsCard.Controls.Add(btnBackToAgents);
-            pnlAgentsCard.Controls.Add(dgvAgents);
+            pnlResultsCard.Controls.Add(lblResultsTitle);
+            pnlResultsCard.Controls.Add(lblResultsDescription);
+            pnlResultsCard.Controls.Add(lblResultsPath);
+            pnlResultsCard.Controls.Add(btnBack);
+            pnlResultsCard.Controls.Add(dgvResults);
 
             AutoScaleDimensions = new SizeF(7F, 22F);
             AutoScaleMode = AutoScaleMode.Font;
@@ -1200,7 +1200,7 @@ namespace GalroZo.Admin.Controls
             Controls.Add(lblTitle);
             Controls.Add(lblDescription);
             Controls.Add(pnlFilterCard);
-            Controls.Add(pnlAgentsCard);
+            Controls.Add(pnlResultsCard);
             Font = new Font("Poppins", 9F);
             MinimumSize = new Size(620, 450);
             Name = "UcFindings";
@@ -1208,9 +1208,9 @@ namespace GalroZo.Admin.Controls
 
             pnlFilterCard.ResumeLayout(false);
             pnlFilterCard.PerformLayout();
-            pnlAgentsCard.ResumeLayout(false);
-            pnlAgentsCard.PerformLayout();
-            ((ISupportInitialize)dgvAgents).EndInit();
+            pnlResultsCard.ResumeLayout(false);
+            pnlResultsCard.PerformLayout();
+            ((ISupportInitialize)dgvResults).EndInit();
             ResumeLayout(false);
             PerformLayout();
         }
