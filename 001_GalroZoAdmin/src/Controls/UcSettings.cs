@@ -1,5 +1,4 @@
 using Microsoft.Data.SqlClient;
-using Microsoft.VisualBasic;
 using System.Text.Json;
 
 namespace GalroZo.Admin.Controls
