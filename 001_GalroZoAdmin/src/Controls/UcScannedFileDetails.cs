@@ -192,9 +192,7 @@ public partial class UcScannedFileDetails : UserControl
 
             lblPiiCountValue.Text = "-";
             lblCustomCountValue.Text = "-";
-            // _scannedFile may be null here, so the null-conditional is needed;
-            // IsUnprocessed(null) gives "No".
-            lblUnprocessedValue.Text = IsUnprocessed(_scannedFile?.ProcessingStatus) ? "Yes" : "No";
+            lblUnprocessedValue.Text = IsUnprocessed(scannedFile.ProcessingStatus) ? "Yes" : "No";
             dgvFindings.DataSource = null;
             lblFindingsDescription.Text = "Unable to load detected information.";
             MessageBox.Show(
